@@ -1,0 +1,20 @@
+# QuaviNor Audio Recorder: build with the .NET SDK, run under Mono (see README.md).
+XUNIT = $(or $(NUGET_PACKAGES),$(HOME)/.nuget/packages)/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
+RUN_HOME ?= $(HOME)
+
+install:
+	apt-get update
+	DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth gcc make pkg-config \
+	  libavcodec-dev libavformat-dev libswresample-dev ffmpeg sqlite3 libsqlite3-0
+	dotnet restore QuaviNor.slnx
+
+build:
+	$(MAKE) -C stubs
+	dotnet build QuaviNor.slnx -nologo -v quiet
+
+# Every test, with HOME and XDG_CONFIG_HOME in a fresh temporary folder.
+test: build
+	t=$$(mktemp -d) && HOME=$$t XDG_CONFIG_HOME=$$t/.config MONO_IOMAP=all \
+	  xvfb-run -a mono $(XUNIT) bin/QuaviNor.Tests.dll -noshadow -parallel none; rc=$$?; rm -rf $$t; exit $$rc
+
+.PHONY: install build test

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using QuaviNor;
+using Xunit;
+
+// The native reader, writer, player and recorder hold one state per process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace QuaviNor.Tests
+{
+    static class Helpers
+    {
+        public static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "quavinor-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>16-bit stereo at 44100 Hz: a different ramp on each channel.</summary>
+        public static byte[] Pcm(double seconds)
+        {
+            int frames = (int)(44100 * seconds);
+            byte[] data = new byte[frames * 4];
+            for (int i = 0; i < frames; i++)
+            {
+                short left = (short)((i * 37) % 20000 - 10000), right = (short)((i * 91) % 16000 - 8000);
+                data[4 * i] = (byte)left; data[4 * i + 1] = (byte)(left >> 8);
+                data[4 * i + 2] = (byte)right; data[4 * i + 3] = (byte)(right >> 8);
+            }
+            return data;
+        }
+
+        public static string WriteWav(string path, byte[] pcm)
+        {
+            FileWrite writer = new FileWrite();
+            writer.Open(path, 2, 44100, 16, 0);
+            writer.Write(pcm, pcm.Length);
+            writer.Close();
+            return path;
+        }
+
+        /// <summary>Reads a whole file through FileRead: its PCM, format and duration.</summary>
+        public static byte[] ReadAll(string path, out ushort channels, out uint rate, out ushort bits, out ulong duration)
+        {
+            FileRead reader = new FileRead();
+            uint avg, max;
+            reader.Open(path, out avg, out channels, out rate, out bits, out max);
+            duration = reader.GetFileDuration();
+            MemoryStream all = new MemoryStream();
+            byte[] buffer = new byte[Math.Max(max, 4096)];
+            long pos = 0;
+            while (true)
+            {
+                int size = buffer.Length;
+                reader.Read(ref buffer, ref size, ref pos);
+                if (size <= 0) break;
+                all.Write(buffer, 0, size);
+            }
+            reader.Close();
+            return all.ToArray();
+        }
+    }
+}
