@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 
 using QuaviNor.Win32;
+using File = QuaviNor.Win32.File;
 
 namespace QuaviNor
 {
