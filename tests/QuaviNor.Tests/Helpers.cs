@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using QuaviNor;
 using Xunit;
 
@@ -59,6 +61,39 @@ namespace QuaviNor.Tests
             }
             reader.Close();
             return all.ToArray();
+        }
+    
+        public static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>Calls a form's own handler as a click would.</summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// Answers every message box that the code under test shows on this thread with its
+        /// default button, and counts them.
+        /// </summary>
+        public sealed class MessageBoxes : IDisposable
+        {
+            private readonly Timer timer = new Timer { Interval = 50 };
+            public int Count;
+
+            public MessageBoxes()
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form form in Application.OpenForms)
+                        if (form.GetType().Name.Contains("MessageBox")) { Count++; form.Close(); break; }
+                };
+                timer.Start();
+            }
+
+            public void Dispose() { timer.Dispose(); }
         }
     }
 }
