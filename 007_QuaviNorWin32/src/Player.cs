@@ -5,7 +5,8 @@ namespace QuaviNor.Win32
     {
         WMA = 0,
         MP3,
-        WAV
+        WAV,
+        PCM = WAV
     }
     /// <summary>
     /// C# long is 64-bit, so native parameters must be 64-bit integers, not C longs.
