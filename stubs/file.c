@@ -97,14 +97,14 @@ int FileWriteOpenWMAFile(const uint16_t *name, WAVEFORMATEX *wfx, uint32_t quali
     for (size_t i = 0; i < sizeof quality_kbps / sizeof quality_kbps[0]; i++)
         if (quality_kbps[i][0] == (int)quality) kbps = quality_kbps[i][1];
     wfx->wFormatTag = 1;
-    wfx->nChannels = 2;
+    if (wfx->nChannels != 1) wfx->nChannels = 2;
     wfx->nSamplesPerSec = 44100;
     wfx->wBitsPerSample = 16;
-    wfx->nBlockAlign = 4;
-    wfx->nAvgBytesPerSec = 4 * 44100;
+    wfx->nBlockAlign = 2 * wfx->nChannels;
+    wfx->nAvgBytesPerSec = wfx->nBlockAlign * 44100;
     wfx->cbSize = 0;
     char *path = utf16_to_utf8(name);
-    int ok = open_writer(writer_open_compressed(path, 1, 2, 44100, kbps * 1000));
+    int ok = open_writer(writer_open_compressed(path, 1, wfx->nChannels, 44100, kbps * 1000));
     free(path);
     return ok;
 }

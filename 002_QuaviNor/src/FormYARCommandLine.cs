@@ -9,9 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 
 using QuaviNor.Data;
-using QuaviNor.Writer;
-using QuaviNor.Reader;
 using QuaviNor.Win32;
+using File = System.IO.File;
 
 namespace QuaviNor
 {

@@ -8,10 +8,9 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using QuaviNor.Data;
-using QuaviNor.AudioRecorderSettings;
 using QuaviNor.Win32;
 using QuaviNor.Reg;
-using QuaviNor.AudioRecorderCommandLine;
+using File = System.IO.File;
 
 namespace QuaviNor
 {
