@@ -1,6 +1,8 @@
 /* Stand-in for the product's native file reader/writer QuaviNor.File.dll (see README): the
- * FileRead and FileWrite calls of QuaviNor.Win32.File, one file each per process. */
+ * FileRead and FileWrite calls of QuaviNor.Win32.File, one file each per process. A recorder's
+ * data callback may still write while another thread closes, so every call holds one lock. */
 #include "audio.h"
+#include <pthread.h>
 #include <stdlib.h>
 #include <string.h>
 
@@ -12,6 +14,8 @@ typedef struct {
 
 static reader *in;
 static writer *out;
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+#define LOCKED(statement) do { pthread_mutex_lock(&lock); statement; pthread_mutex_unlock(&lock); } while (0)
 
 static int open_reader(reader *r, WAVEFORMATEX *wfx)
 {
@@ -32,7 +36,8 @@ static int open_reader(reader *r, WAVEFORMATEX *wfx)
 int FileReadOpenWAVFile(const uint16_t *name, WAVEFORMATEX *wfx)
 {
     char *path = utf16_to_utf8(name);
-    int ok = open_reader(reader_open_wav(path), wfx);
+    int ok;
+    LOCKED(ok = open_reader(reader_open_wav(path), wfx));
     free(path);
     return ok;
 }
@@ -40,7 +45,8 @@ int FileReadOpenWAVFile(const uint16_t *name, WAVEFORMATEX *wfx)
 int FileReadOpenWMAMP3File(const uint16_t *name, WAVEFORMATEX *wfx, uint32_t *max_buffer)
 {
     char *path = utf16_to_utf8(name);
-    int ok = open_reader(reader_open_compressed(path), wfx);
+    int ok;
+    LOCKED(ok = open_reader(reader_open_compressed(path), wfx));
     free(path);
     *max_buffer = wfx->nAvgBytesPerSec;
     return ok;
@@ -48,19 +54,19 @@ int FileReadOpenWMAMP3File(const uint16_t *name, WAVEFORMATEX *wfx, uint32_t *ma
 
 void FileReadCloseFile(void)
 {
-    reader_close(in);
-    in = NULL;
+    LOCKED(reader_close(in); in = NULL);
 }
 
 uint64_t FileReadGetFileDuration(void)
 {
-    return in ? reader_format(in)->duration : 0;
+    uint64_t duration;
+    LOCKED(duration = in ? reader_format(in)->duration : 0);
+    return duration;
 }
 
 void FileFillDataFunc2(uint8_t *buffer, int32_t *size, int64_t *pos)
 {
-    *size = in ? reader_read(in, buffer, *size) : 0;
-    *pos = in ? reader_position(in) : 0;
+    LOCKED(*size = in ? reader_read(in, buffer, *size) : 0; *pos = in ? reader_position(in) : 0);
 }
 
 static int open_writer(writer *w)
@@ -73,7 +79,8 @@ static int open_writer(writer *w)
 int FileWriteOpenWaveFile(const uint16_t *name, WAVEFORMATEX wfx)
 {
     char *path = utf16_to_utf8(name);
-    int ok = open_writer(writer_open_wav(path, wfx.nChannels, wfx.nSamplesPerSec, wfx.wBitsPerSample));
+    int ok;
+    LOCKED(ok = open_writer(writer_open_wav(path, wfx.nChannels, wfx.nSamplesPerSec, wfx.wBitsPerSample)));
     free(path);
     return ok;
 }
@@ -81,7 +88,8 @@ int FileWriteOpenWaveFile(const uint16_t *name, WAVEFORMATEX wfx)
 int FileWriteOpenMP3File(const uint16_t *name, WAVEFORMATEX wfx, uint32_t kbps)
 {
     char *path = utf16_to_utf8(name);
-    int ok = open_writer(writer_open_compressed(path, 0, wfx.nChannels, wfx.nSamplesPerSec, kbps * 1000));
+    int ok;
+    LOCKED(ok = open_writer(writer_open_compressed(path, 0, wfx.nChannels, wfx.nSamplesPerSec, kbps * 1000)));
     free(path);
     return ok;
 }
@@ -104,18 +112,18 @@ int FileWriteOpenWMAFile(const uint16_t *name, WAVEFORMATEX *wfx, uint32_t quali
     wfx->nAvgBytesPerSec = wfx->nBlockAlign * 44100;
     wfx->cbSize = 0;
     char *path = utf16_to_utf8(name);
-    int ok = open_writer(writer_open_compressed(path, 1, wfx->nChannels, 44100, kbps * 1000));
+    int ok;
+    LOCKED(ok = open_writer(writer_open_compressed(path, 1, wfx->nChannels, 44100, kbps * 1000)));
     free(path);
     return ok;
 }
 
 void FileWriteCloseFile(void)
 {
-    writer_close(out);
-    out = NULL;
+    LOCKED(writer_close(out); out = NULL);
 }
 
 void FileWriteDataFunc(const uint8_t *data, int32_t size)
 {
-    if (out) writer_write(out, data, size);
+    LOCKED(if (out) writer_write(out, data, size));
 }

@@ -63,15 +63,69 @@ namespace QuaviNor.Tests
             return all.ToArray();
         }
     
+        /// <summary>Runs this thread's messages until the condition holds or the time is up.</summary>
+        public static bool Pump(int milliseconds, Func<bool> until = null)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                if (until != null && until()) return true;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return until != null && until();
+        }
+
+        /// <summary>A profile of its own in the temporary folder, with the save folder set.</summary>
+        public static QuaviNor.Data.Profile NewProfile(out string folder)
+        {
+            folder = TempFolder();
+            QuaviNor.Data.Profile profile = new QuaviNor.Data.Profile("Test" + Guid.NewGuid().ToString("N"), 1, 1);
+            profile.WriteProfileString("dMyDoc", folder);
+            return profile;
+        }
+
+        /// <summary>The PCM data of a WAV file.</summary>
+        public static byte[] WavData(string path)
+        {
+            ushort channels, bits; uint rate; ulong duration;
+            return ReadAll(path, out channels, out rate, out bits, out duration);
+        }
+
+        /// <summary>Makes $QUAVINOR_WAVEIN a WAV file of Pcm(seconds) for the recorder stand-in.</summary>
+        public static byte[] SetInput(double seconds)
+        {
+            byte[] pcm = Pcm(seconds);
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEIN", WriteWav(Path.Combine(TempFolder(), "in.wav"), pcm));
+            return pcm;
+        }
+
+        public static void AssertPrefix(byte[] whole, byte[] part)
+        {
+            Xunit.Assert.True(part.Length <= whole.Length, "longer than the input");
+            for (int i = 0; i < part.Length; i++)
+                if (whole[i] != part[i]) Xunit.Assert.True(false, "differs from the input at byte " + i);
+        }
+
         public static object Field(object target, string name)
         {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null) return field.GetValue(target);
+            }
+            throw new MissingFieldException(name);
         }
 
         /// <summary>Calls a form's own handler as a click would.</summary>
         public static object Call(object target, string method, params object[] args)
         {
-            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                MethodInfo found = type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (found != null) return found.Invoke(target, args);
+            }
+            throw new MissingMethodException(method);
         }
 
         /// <summary>

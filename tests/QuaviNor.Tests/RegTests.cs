@@ -10,11 +10,11 @@ using Xunit;
 
 namespace QuaviNor.Tests
 {
-    /// <summary>Runs the licence server stand-in on a port of this machine.</summary>
+    /// <summary>Runs the licence server stand-in at the port of ElleTix.exe.config.</summary>
     public sealed class LicenceServerFixture : IDisposable
     {
-        public const int Port = 18731;
-        public const string Url = "http://127.0.0.1:18731/License.asmx";
+        public const int Port = 8731;
+        public const string Url = "http://127.0.0.1:8731/License.asmx";
         private readonly Process server;
 
         public LicenceServerFixture()

@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using QuaviNor.Data;
+using Xunit;
+
+namespace QuaviNor.Tests
+{
+    public class CommandLineTests
+    {
+        /// <summary>Runs one command line as Start hands it to FormYARCommandLine.</summary>
+        private static void Run(Profile profile, string commandLine, int milliseconds)
+        {
+            profile.WriteProfileString("sCommandLine", commandLine);
+            FormYARCommandLine form = new FormYARCommandLine(ref profile);
+            // A command that closes the form at once ends Show, as Start's catch ends Application.Run.
+            try { form.Show(); }
+            catch (ObjectDisposedException) { }
+            Assert.True(Helpers.Pump(milliseconds, () => form.IsDisposed || !form.Visible), "the form did not close");
+            form.Dispose();
+        }
+
+        [Fact]
+        public void RecordWritesAWavOfLengthFromTheInput()
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            byte[] input = Helpers.SetInput(10);
+            Run(profile, "RECORD =;FILE=take;FOLDER=" + folder + ";LENGTH=2;FORMAT=WAV", 6000);
+            byte[] data = Helpers.WavData(Path.Combine(folder, "take.wav"));
+            Assert.InRange(data.Length / 176400.0, 1.9, 3.3);
+            Helpers.AssertPrefix(input, data);
+        }
+
+        [Fact]
+        public void PlayPlaysTheFileIntoTheSinkAndCloses()
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            byte[] pcm = Helpers.Pcm(1);
+            Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
+            string sink = Path.Combine(folder, "sink.pcm");
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
+            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder, 5000); }
+            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
+            Assert.Equal(pcm, System.IO.File.ReadAllBytes(sink));
+        }
+
+        [Fact]
+        public void ProcessStartsAndKillsAProcess()
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            Run(profile, "PROCESS =;START=sleep;ARGUMENTS=300", 3000);
+            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("sleep").Length > 0));
+            Run(profile, "PROCESS =;KILL=sleep.exe", 5000);
+            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("sleep").Length == 0));
+        }
+    }
+
+    public class StartTests : IClassFixture<LicenceServerFixture>
+    {
+        [Fact]
+        public void TrialCallsLeaveNoTrialIdAndMarkTheTrialExpired()
+        {
+            string home = Helpers.TempFolder();
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(StartTests).Assembly.Location), "ElleTix.exe");
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
+            Process program = Process.Start(start);
+            try
+            {
+                Profile main = new Profile("QuaviNorAudioRecorder", 1, 0);
+                string path = Path.Combine(home, "QuaviNorAudioRecorder", "QuaviNorAudioRecorder.1.0.ini");
+                Assert.True(Helpers.Pump(20000, () => System.IO.File.Exists(path) && System.IO.File.ReadAllText(path).Contains("t3=")), "no trial check stored");
+                string stored = System.IO.File.ReadAllText(path);
+                Assert.Contains("t3=t3", stored);
+                Assert.DoesNotContain("trialid=", stored);
+                Assert.False(program.HasExited, "the trial dialog should still be open");
+            }
+            finally
+            {
+                program.Kill();
+                program.WaitForExit();
+            }
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using QuaviNor.Data;
+using Xunit;
+
+namespace QuaviNor.Tests
+{
+    public class FormYARTests
+    {
+        private string folder;
+        private Profile profile;
+        private byte[] input = Helpers.SetInput(10);
+
+        public FormYARTests()
+        {
+            profile = Helpers.NewProfile(out folder);
+        }
+
+        /// <summary>Opens the main window as Start does and waits until it is shown.</summary>
+        private FormYAR Open()
+        {
+            Profile main = new Profile("TestMain" + Guid.NewGuid().ToString("N"), 1, 0);
+            FormYAR form = new FormYAR(ref profile, ref main);
+            Assert.True(Helpers.Pump(5000, () => form.Visible), "the main window did not show");
+            return form;
+        }
+
+        private static bool Flag(FormYAR form, string name) { return (bool)Helpers.Field(form, name); }
+
+        private static void Click(FormYAR form, string handler) { Helpers.Call(form, handler, form, EventArgs.Empty); }
+
+        private static void Record(FormYAR form, int milliseconds)
+        {
+            Click(form, "Click_Rec");
+            Assert.True(Flag(form, "RECORD"));
+            Helpers.Pump(milliseconds);
+            Click(form, "Click_Stop");
+            // The stop runs on a thread of its own; clearing the peak is its last step.
+            Label peak = (Label)Helpers.Field(form, "labelPeak");
+            Assert.True(Helpers.Pump(3000, () => !Flag(form, "RECORD") && peak.Text == ""), "recording did not stop");
+        }
+
+        private static void Close(FormYAR form)
+        {
+            form.Close();
+            form.Dispose();
+        }
+
+        private string[] Recordings(string pattern) { return Directory.GetFiles(folder, pattern).OrderBy(f => f).ToArray(); }
+
+        [Fact]
+        public void RecordStopReopensTheRecordingAndPlayPlaysIt()
+        {
+            profile.WriteProfileBool("EnableSaveAfterRecord", true);
+            string sink = Path.Combine(folder, "sink.pcm");
+            FormYAR form = Open();
+            Record(form, 1200);
+            string recording = Recordings("QuaviNor_*.wav").Single();
+            byte[] data = Helpers.WavData(recording);
+            Helpers.AssertPrefix(input, data);
+            Assert.True(Flag(form, "OPEN"));
+
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
+            try
+            {
+                Click(form, "Click_Play");
+                Assert.True(Flag(form, "PLAY"));
+                Assert.True(Helpers.Pump(6000, () => !Flag(form, "PLAY")), "playback did not end");
+            }
+            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
+            Assert.Equal(data, System.IO.File.ReadAllBytes(sink));
+
+            string saved = Path.Combine(folder, "kept.wav");
+            Helpers.Call(form, "saveFileDialog1_FileOk", new SaveFileDialog { FileName = saved }, new System.ComponentModel.CancelEventArgs());
+            Assert.False(System.IO.File.Exists(recording));
+            Assert.Equal(data, Helpers.WavData(saved));
+            Close(form);
+        }
+
+        [Fact]
+        public void RecordsInTheFormatChosenInSettings()
+        {
+            profile.WriteProfileInt("Encode", (int)QuaviNor.Win32.Encode.MP3);
+            profile.WriteProfileString("sMP3Format", "128 kbps, mono");
+            FormYAR form = Open();
+            Record(form, 1500);
+            ushort channels, bits; uint rate; ulong duration;
+            Helpers.ReadAll(Recordings("QuaviNor_*.mp3").Single(), out channels, out rate, out bits, out duration);
+            Assert.Equal(1, channels);
+            Assert.Equal(44100u, rate);
+            Assert.InRange(duration / 1e7, 1.0, 2.5);
+            Close(form);
+        }
+
+        [Fact]
+        public void VoxBelowTheLevelWritesNothing()
+        {
+            profile.WriteProfileBool("SettingsPreferenceVOX", true);
+            profile.WriteProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 95);
+            FormYAR form = Open();
+            Record(form, 1000);
+            Assert.Empty(Helpers.WavData(Recordings("QuaviNor_*.wav").Single()));
+            Close(form);
+        }
+
+        [Fact]
+        public void TimedTrackSplitLeavesTwoFilesThatTogetherHoldTheInput()
+        {
+            profile.WriteProfileBool("SettingsPreferenceTimedTrackSplit", true);
+            profile.WriteProfileString("SettingsPreferenceTimedTrackSplitTime", "1");
+            FormYAR form = Open();
+            Record(form, 1800);
+            string[] files = Recordings("QuaviNor_*.wav");
+            Assert.Equal(2, files.Length);
+            byte[] first = Helpers.WavData(files[0]);
+            Assert.InRange(first.Length / 176400.0, 1.0, 1.3);
+            Helpers.AssertPrefix(input, first.Concat(Helpers.WavData(files[1])).ToArray());
+            Close(form);
+        }
+
+        [Fact]
+        public void TimedStopEndsTheRecordingByItself()
+        {
+            profile.WriteProfileBool("SettingsPreferenceCheckBoxTimedStop", true);
+            profile.WriteProfileInt("SettingsPreferenceNumericUpDownTimedStopss", 1);
+            FormYAR form = Open();
+            Click(form, "Click_Rec");
+            Assert.True(Helpers.Pump(4000, () => !Flag(form, "RECORD")), "timed stop did not stop");
+            Assert.InRange(Helpers.WavData(Recordings("QuaviNor_*.wav").Single()).Length / 176400.0, 1.0, 1.3);
+            Close(form);
+        }
+
+        [Fact]
+        public void SingleInputChannelRefusesAMonoFormat()
+        {
+            profile.WriteProfileInt("waveInDeviceInputChannel", 1);
+            profile.WriteProfileString("sWAVFormat", "44100 Hz, 16-bit, mono");
+            FormYAR form = Open();
+            using (Helpers.MessageBoxes boxes = new Helpers.MessageBoxes())
+            {
+                Click(form, "Click_Rec");
+                Assert.Equal(1, boxes.Count);
+            }
+            Assert.False(Flag(form, "RECORD"));
+            Close(form);
+        }
+    }
+}
