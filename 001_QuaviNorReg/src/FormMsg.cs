@@ -36,8 +36,8 @@ namespace QuaviNor.Reg
             if (InvokeRequired) { BeginInvoke(new License.b1CompletedEventHandler(license_b1Completed), sender, e); return; }
             if (e.Error != null || e.Cancelled || !e.Result) { Close(); return; }
             step = 1;
-            step = 2;
             license.s2Async(code);
+            step = 2;
         }
 
         private void license_s2Completed(object sender, License.s2CompletedEventArgs e)

@@ -51,10 +51,10 @@ namespace QuaviNor.Tests
         {
             string folder;
             Profile profile = Helpers.NewProfile(out folder);
-            Run(profile, "PROCESS =;START=sleep;ARGUMENTS=300", 3000);
-            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("sleep").Length > 0));
-            Run(profile, "PROCESS =;KILL=sleep.exe", 5000);
-            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("sleep").Length == 0));
+            Run(profile, "PROCESS =;START=" + Helpers.Sleeper("quavinorstarted") + ";ARGUMENTS=300", 3000);
+            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("quavinorstarted").Length > 0));
+            Run(profile, "PROCESS =;KILL=quavinorstarted.exe", 5000);
+            Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("quavinorstarted").Length == 0));
         }
     }
 

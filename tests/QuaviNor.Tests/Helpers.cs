@@ -107,6 +107,15 @@ namespace QuaviNor.Tests
                 if (whole[i] != part[i]) Xunit.Assert.True(false, "differs from the input at byte " + i);
         }
 
+        /// <summary>A copy of sleep under a name of its own, so killing by name ends only it.</summary>
+        public static string Sleeper(string name)
+        {
+            string path = Path.Combine(TempFolder(), name);
+            File.Copy("/bin/sleep", path);
+            System.Diagnostics.Process.Start("chmod", "+x " + path).WaitForExit();
+            return path;
+        }
+
         public static object Field(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)

@@ -130,12 +130,13 @@ namespace QuaviNor.Tests
         [Fact]
         public void ProcessKillEndsAProcessByNameAndById()
         {
-            Process byName = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false });
-            Process byId = Process.Start(new ProcessStartInfo("sleep", "61") { UseShellExecute = false });
+            string sleeper = Helpers.Sleeper("quavinorsleep");
+            Process byName = Process.Start(new ProcessStartInfo(sleeper, "60") { UseShellExecute = false });
+            Process byId = Process.Start(new ProcessStartInfo(sleeper, "61") { UseShellExecute = false });
             ProcessKill.TryCloseMainWindowOrKillProcess(byId.Id);
             Assert.True(byId.WaitForExit(5000));
             Assert.False(byName.HasExited);
-            ProcessKill.TryCloseMainWindowOrKillProcess("SLEEP.EXE");
+            ProcessKill.TryCloseMainWindowOrKillProcess("QUAVINORSLEEP.EXE");
             Assert.True(byName.WaitForExit(5000));
             ProcessKill.TryCloseMainWindowOrKillProcess(byId.Id);
         }
