@@ -3155,6 +3155,7 @@ namespace QuaviNor
                 try
                 {
                     // An existing copy on the desktop is overwritten.
+                    Directory.CreateDirectory(DesktopDirectory);
                     File.Copy(FromQuaviNorAudioMagicExe, ToAudioMagicExe, true);
                 }
                 catch
