@@ -36,6 +36,11 @@ namespace QuaviNor.Tests
             Click(form, "Click_Rec");
             Assert.True(Flag(form, "RECORD"));
             Helpers.Pump(milliseconds);
+            Stop(form);
+        }
+
+        private static void Stop(FormYAR form)
+        {
             Click(form, "Click_Stop");
             // The stop runs on a thread of its own; clearing the peak is its last step.
             Label peak = (Label)Helpers.Field(form, "labelPeak");
@@ -144,6 +149,115 @@ namespace QuaviNor.Tests
                 Assert.Equal(1, boxes.Count);
             }
             Assert.False(Flag(form, "RECORD"));
+            Close(form);
+        }
+
+        /// <summary>Plays a file of Pcm(seconds) opened by drag-drop; returns what reached the sink.</summary>
+        private byte[] DropAndPlay(double seconds, Action<FormYAR> whilePlaying, out byte[] pcm)
+        {
+            pcm = Helpers.Pcm(seconds);
+            string song = Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
+            string sink = Path.Combine(folder, "sink.pcm");
+            FormYAR form = Open();
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
+            try
+            {
+                DataObject drop = new DataObject(DataFormats.FileDrop, new[] { song });
+                Helpers.Call(form, "FormYAR3_DragDrop", form, new DragEventArgs(drop, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+                Assert.True(Flag(form, "OPEN") && Flag(form, "PLAY"));
+                whilePlaying(form);
+                if (Flag(form, "PLAY")) Click(form, "Click_Stop");
+                Assert.True(Helpers.Pump(6000, () => !Flag(form, "PLAY")), "playback did not end");
+            }
+            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
+            Click(form, "Click_FileClose");
+            Assert.False(Flag(form, "OPEN"));
+            Close(form);
+            return System.IO.File.ReadAllBytes(sink);
+        }
+
+        [Fact]
+        public void DragDropOpensAndPlaysTheFile()
+        {
+            byte[] pcm;
+            byte[] played = DropAndPlay(0.8, form => Helpers.Pump(2000, () => !Flag(form, "PLAY")), out pcm);
+            Assert.Equal(pcm, played);
+        }
+
+        [Fact]
+        public void LoopPlayStartsAgainAtTheEnd()
+        {
+            profile.WriteProfileBool("SettingsPreferenceLoopPlay", true);
+            byte[] pcm;
+            byte[] played = DropAndPlay(0.5, form => Helpers.Pump(1300), out pcm);
+            Assert.True(played.Length > 2 * pcm.Length, "played only " + played.Length);
+            Helpers.AssertPrefix(played, pcm.Concat(pcm).ToArray());
+        }
+
+        [Fact]
+        public void SeekWithTheSliderPlaysOnFromThere()
+        {
+            byte[] pcm;
+            byte[] played = DropAndPlay(2, form =>
+            {
+                Helpers.Pump(300);
+                QuaviNor.Windows.Forms.yySlider slider = (QuaviNor.Windows.Forms.yySlider)Helpers.Field(form, "slider1");
+                Helpers.Call(form, "slider1_PositionGrabbed", slider, EventArgs.Empty);
+                slider.Position = 15000000;
+                Helpers.Call(form, "slider1_PositionReleased", slider, EventArgs.Empty);
+                Assert.True(Helpers.Pump(3000, () => !Flag(form, "PLAY")), "playback did not end");
+            }, out pcm);
+            byte[] tail = pcm.Skip(15 * 17640).ToArray();
+            Assert.InRange(played.Length - tail.Length, 17640, 8 * 17640);
+            Assert.Equal(tail, played.Skip(played.Length - tail.Length).ToArray());
+        }
+
+        [Fact]
+        public void PausedRecordingWritesNothingUntilResumed()
+        {
+            FormYAR form = Open();
+            Click(form, "Click_Rec");
+            Helpers.Pump(500);
+            Click(form, "Click_Pause");
+            Helpers.Pump(1000);
+            Click(form, "Click_Pause");
+            Helpers.Pump(500);
+            Stop(form);
+            Assert.InRange(Helpers.WavData(Recordings("QuaviNor_*.wav").Single()).Length / 176400.0, 0.8, 1.4);
+            Close(form);
+        }
+
+        [Fact]
+        public void AutoStartRecordsOnceTheWindowIsUp()
+        {
+            profile.WriteProfileBool("SettingsPreferenceCheckBoxAutoStart", true);
+            FormYAR form = Open();
+            Assert.True(Helpers.Pump(2000, () => Flag(form, "RECORD")));
+            Stop(form);
+            Close(form);
+        }
+
+        [Fact]
+        public void VoxSliderAndSettingsLevelStayInStep()
+        {
+            profile.WriteProfileBool("SettingsPreferenceVOX", true);
+            FormYAR form = Open();
+            Settings settings = new Settings(ref profile);
+            Helpers.Call(settings, "Settings_Load", settings, EventArgs.Empty);
+            // Joined as FormYAR.StartSettings joins them.
+            typeof(FormYAR).GetField("settingsPage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, settings);
+            settings.VOXLevelChanged += (sender, e) => Helpers.Call(form, "settingsPage_VOXLevelChanged", sender, e);
+            QuaviNor.Windows.Forms.yySlider slider = (QuaviNor.Windows.Forms.yySlider)Helpers.Field(form, "sliderVOX");
+            NumericUpDown level = (NumericUpDown)Helpers.Field(settings, "numericUpDownVOXLevel");
+
+            slider.Position = 40;
+            Helpers.Call(form, "sliderVOX_PositionChanged", slider, EventArgs.Empty);
+            Assert.Equal(40m, level.Value);
+            Assert.Equal(40, profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0));
+
+            level.Value = 70;
+            Assert.Equal(70, slider.Position);
+            Assert.Equal("70", ((Label)Helpers.Field(form, "labelVOX")).Text);
             Close(form);
         }
     }
