@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using QuaviNor.Data;
 using Xunit;
 
@@ -44,6 +45,37 @@ namespace QuaviNor.Tests
             try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder, 5000); }
             finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
             Assert.Equal(pcm, System.IO.File.ReadAllBytes(sink));
+        }
+
+        [Fact]
+        public void PlayWithLengthRepeatsTheFileUntilTheTimeIsUp()
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            byte[] pcm = Helpers.Pcm(0.5);
+            Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
+            string sink = Path.Combine(folder, "sink.pcm");
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
+            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder + ";LENGTH=2", 6000); }
+            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
+            byte[] played = System.IO.File.ReadAllBytes(sink);
+            Assert.InRange(played.Length / (double)pcm.Length, 3.5, 7);
+            Helpers.AssertPrefix(played, pcm.Concat(pcm).Concat(pcm).ToArray());
+        }
+
+        [Fact]
+        public void CancelAllStopsTheRecordingAndCloses()
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            Helpers.SetInput(10);
+            profile.WriteProfileString("sCommandLine", "RECORD =;FILE=long;FOLDER=" + folder);
+            FormYARCommandLine form = new FormYARCommandLine(ref profile);
+            form.Show();
+            Helpers.Pump(1000);
+            Helpers.Call(form, "buttonCancelAll_Click", form, EventArgs.Empty);
+            Assert.True(form.IsDisposed || !form.Visible);
+            Assert.InRange(Helpers.WavData(Path.Combine(folder, "long.wav")).Length / 176400.0, 0.8, 1.4);
         }
 
         [Fact]
