@@ -92,19 +92,10 @@ namespace QuaviNor
             Recorder.RecorderRecordMonitorOn(2, (int)hz, bits);
         }
 
-        protected override void ClickStop()
+        protected override void CloseFiles()
         {
-            lock (writing)
-            {
-                if (!RECORD) return;
-                RECORD = false;
-            }
-            Recorder.RecorderRecordMonitorOff();
-            lock (writing)
-            {
-                left.Close();
-                right.Close();
-            }
+            left.Close();
+            right.Close();
         }
 
         protected override void RecorderWaveInDataFunc(byte[] data, int length, ref CallBackParam p)

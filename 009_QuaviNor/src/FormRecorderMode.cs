@@ -61,7 +61,22 @@ namespace QuaviNor
 
         protected abstract void RecorderWaveInDataFunc(byte[] data, int length, ref CallBackParam p);
 
-        protected abstract void ClickStop();
+        /// <summary>Closes what ClickStop ends, while no buffer is being written.</summary>
+        protected abstract void CloseFiles();
+
+        protected void ClickStop()
+        {
+            lock (writing)
+            {
+                if (!RECORD) return;
+                RECORD = false;
+            }
+            Recorder.RecorderRecordMonitorOff();
+            lock (writing)
+            {
+                CloseFiles();
+            }
+        }
 
         /// <summary>
         /// The format chosen in Settings: the file extension, channels, rate, bits and the MP3 or

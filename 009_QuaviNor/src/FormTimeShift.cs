@@ -93,19 +93,10 @@ namespace QuaviNor
             }
         }
 
-        protected override void ClickStop()
+        protected override void CloseFiles()
         {
-            lock (writing)
-            {
-                if (!RECORD) return;
-                RECORD = false;
-            }
-            Recorder.RecorderRecordMonitorOff();
-            lock (writing)
-            {
-                writer.Close();
-                if (playback) output.Close();
-            }
+            writer.Close();
+            if (playback) output.Close();
         }
 
         protected override void RecorderWaveInDataFunc(byte[] data, int length, ref CallBackParam p)

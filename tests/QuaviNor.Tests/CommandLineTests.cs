@@ -21,6 +21,19 @@ namespace QuaviNor.Tests
             form.Dispose();
         }
 
+        /// <summary>Plays a WAV of pcm with a PLAY command line; returns what reached the sink.</summary>
+        private static byte[] Play(byte[] pcm, string more)
+        {
+            string folder;
+            Profile profile = Helpers.NewProfile(out folder);
+            Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
+            string sink = Path.Combine(folder, "sink.pcm");
+            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
+            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder + more, 6000); }
+            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
+            return System.IO.File.ReadAllBytes(sink);
+        }
+
         [Fact]
         public void RecordWritesAWavOfLengthFromTheInput()
         {
@@ -36,29 +49,15 @@ namespace QuaviNor.Tests
         [Fact]
         public void PlayPlaysTheFileIntoTheSinkAndCloses()
         {
-            string folder;
-            Profile profile = Helpers.NewProfile(out folder);
             byte[] pcm = Helpers.Pcm(1);
-            Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
-            string sink = Path.Combine(folder, "sink.pcm");
-            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
-            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder, 5000); }
-            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
-            Assert.Equal(pcm, System.IO.File.ReadAllBytes(sink));
+            Assert.Equal(pcm, Play(pcm, ""));
         }
 
         [Fact]
         public void PlayWithLengthRepeatsTheFileUntilTheTimeIsUp()
         {
-            string folder;
-            Profile profile = Helpers.NewProfile(out folder);
             byte[] pcm = Helpers.Pcm(0.5);
-            Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
-            string sink = Path.Combine(folder, "sink.pcm");
-            Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
-            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder + ";LENGTH=2", 6000); }
-            finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
-            byte[] played = System.IO.File.ReadAllBytes(sink);
+            byte[] played = Play(pcm, ";LENGTH=2");
             Assert.InRange(played.Length / (double)pcm.Length, 3.5, 7);
             Helpers.AssertPrefix(played, pcm.Concat(pcm).Concat(pcm).ToArray());
         }
