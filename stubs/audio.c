@@ -188,7 +188,7 @@ void reader_close(reader *r)
 struct writer {
     FILE *file;                  /* WAV */
     int64_t data_bytes;
-    int block;
+    int block, channels, rate, bits;
     AVFormatContext *fmt;        /* MP3, WMA */
     AVCodecContext *enc;
     SwrContext *swr;
@@ -202,12 +202,12 @@ struct writer {
 static void put32(uint8_t *p, uint32_t v) { p[0] = v; p[1] = v >> 8; p[2] = v >> 16; p[3] = v >> 24; }
 static void put16(uint8_t *p, uint16_t v) { p[0] = v; p[1] = v >> 8; }
 
-static void wav_header(writer *w, int channels, int rate, int bits)
+static void wav_header(writer *w)
 {
     uint8_t h[44];
     memcpy(h, "RIFF", 4); put32(h + 4, 36 + w->data_bytes); memcpy(h + 8, "WAVEfmt ", 8);
-    put32(h + 16, 16); put16(h + 20, 1); put16(h + 22, channels); put32(h + 24, rate);
-    put32(h + 28, rate * w->block); put16(h + 32, w->block); put16(h + 34, bits);
+    put32(h + 16, 16); put16(h + 20, 1); put16(h + 22, w->channels); put32(h + 24, w->rate);
+    put32(h + 28, w->rate * w->block); put16(h + 32, w->block); put16(h + 34, w->bits);
     memcpy(h + 36, "data", 4); put32(h + 40, w->data_bytes);
     fseek(w->file, 0, SEEK_SET);
     fwrite(h, 1, 44, w->file);
@@ -215,12 +215,13 @@ static void wav_header(writer *w, int channels, int rate, int bits)
 
 writer *writer_open_wav(const char *path, int channels, int rate, int bits)
 {
-    FILE *f = fopen(path, "w+b");
+    FILE *f = fopen(path, "wb");
     if (!f) return NULL;
     writer *w = calloc(1, sizeof *w);
     w->file = f;
+    w->channels = channels; w->rate = rate; w->bits = bits;
     w->block = channels * bits / 8;
-    wav_header(w, channels, rate, bits);
+    wav_header(w);
     return w;
 }
 
@@ -304,12 +305,7 @@ void writer_close(writer *w)
 {
     if (!w) return;
     if (w->file) {
-        uint8_t h[44];
-        fseek(w->file, 0, SEEK_SET);
-        if (fread(h, 1, 44, w->file) == 44) {
-            w->block = le16(h + 32);
-            wav_header(w, le16(h + 22), le32(h + 24), le16(h + 34));
-        }
+        wav_header(w);   /* the sizes, now that the data is written */
         fclose(w->file);
         free(w);
         return;
