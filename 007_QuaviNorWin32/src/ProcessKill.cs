@@ -19,13 +19,27 @@ namespace QuaviNor
             {
                 try
                 {
-                    if (process.Id != self && string.Equals(Path.GetFileNameWithoutExtension(process.ProcessName), name, StringComparison.OrdinalIgnoreCase))
+                    if (process.Id != self && (string.Equals(Path.GetFileNameWithoutExtension(process.ProcessName), name, StringComparison.OrdinalIgnoreCase)
+                        || string.Equals(Path.GetFileNameWithoutExtension(MonoProgram(process.Id)), name, StringComparison.OrdinalIgnoreCase)))
                     {
                         TryCloseMainWindowOrKillProcess(process);
                     }
                 }
                 catch (Exception) { }
             }
+        }
+
+        // Under Mono a managed program's process is named after the runtime; the .exe it runs is the
+        // first argument after the runtime's options in /proc/<id>/cmdline (absent on Windows).
+        private static string MonoProgram(int processId)
+        {
+            string cmdline = "/proc/" + processId + "/cmdline";
+            if (!File.Exists(cmdline)) return null;
+            string[] args = File.ReadAllText(cmdline).Split('\0');
+            if (!Path.GetFileName(args[0]).StartsWith("mono", StringComparison.Ordinal)) return null;
+            for (int i = 1; i < args.Length; i++)
+                if (!args[i].StartsWith("-", StringComparison.Ordinal)) return args[i];
+            return null;
         }
 
         public static void TryCloseMainWindowOrKillProcess(int processId)

@@ -140,5 +140,31 @@ namespace QuaviNor.Tests
             Assert.True(byName.WaitForExit(5000));
             ProcessKill.TryCloseMainWindowOrKillProcess(byId.Id);
         }
+
+        [Fact]
+        public void ProcessKillByNameEndsAProgramRunningUnderMono()
+        {
+            string bin = Path.GetDirectoryName(typeof(ProcessKill).Assembly.Location);
+            string name = "QuaviNorKill" + Guid.NewGuid().ToString("N");
+            Process[] programs = new Process[2];
+            string[] copies = { Path.Combine(bin, name + ".exe"), Path.Combine(bin, name + "Other.exe") };
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    System.IO.File.Copy(Path.Combine(bin, "QuaviNorDualMono.exe"), copies[i]);
+                    programs[i] = Process.Start(new ProcessStartInfo("mono", "--debug \"" + copies[i] + "\" " + name + i) { UseShellExecute = false });
+                }
+                Thread.Sleep(1000);
+                ProcessKill.TryCloseMainWindowOrKillProcess(name.ToUpperInvariant() + ".EXE");
+                Assert.True(programs[0].WaitForExit(5000));
+                Assert.False(programs[1].HasExited);
+            }
+            finally
+            {
+                foreach (Process program in programs) if (program != null && !program.HasExited) program.Kill();
+                foreach (string copy in copies) System.IO.File.Delete(copy);
+            }
+        }
     }
 }
