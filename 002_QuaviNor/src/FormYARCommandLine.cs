@@ -92,8 +92,10 @@ namespace QuaviNor
  
  
             DirectoryInfo infoFolder = new DirectoryInfo(profileMyDoc);
-            // When the stored documents folder no longer exists, the setting is reset to the
-            // default folder under the user's documents, and that folder is created if needed.
+            // The folder read (the stored one, or the default) is left in the profile for the later
+            // readers. When it no longer exists, the setting is reset to the default folder under
+            // the user's documents, and that folder is created if needed.
+            profile.WriteProfileString("dMyDoc", profileMyDoc);
             if (infoFolder.Exists == false)
             {
                 profile.WriteProfileString("dMyDoc", sMyDoc);

@@ -573,8 +573,10 @@ namespace QuaviNor
             string the = Path.Combine(myDoc, Application.ProductName);
             string dMyDoc = profile.GetProfileString("dMyDoc", the);
 
-            // If the stored folder is missing, the default folder under Documents is stored and
-            // created. The stored folder itself is not recreated.
+            // The folder read (the stored one, or the default) is left in the profile for the later
+            // readers. If it is missing, the default folder under Documents is stored and created
+            // instead. The stored folder itself is not recreated.
+            profile.WriteProfileString("dMyDoc", dMyDoc);
             DirectoryInfo dirToWrite = new DirectoryInfo(dMyDoc);
             if (!dirToWrite.Exists)
             {

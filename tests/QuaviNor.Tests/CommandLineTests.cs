@@ -47,6 +47,18 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
+        public void RecordWithoutFolderLeavesEachTakeInTheDefaultFolder()
+        {
+            string defaultFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), System.Windows.Forms.Application.ProductName);
+            Helpers.SetInput(10);
+            string name = "take" + Guid.NewGuid().ToString("N");
+            for (int i = 0; i < 2; i++)
+                Run(new Profile("Fresh" + Guid.NewGuid().ToString("N"), 1, 1), "RECORD =;FILE=" + name + i + ";LENGTH=1", 5000);
+            for (int i = 0; i < 2; i++)
+                Assert.NotEmpty(Helpers.WavData(Path.Combine(defaultFolder, name + i + ".wav")));
+        }
+
+        [Fact]
         public void PlayPlaysTheFileIntoTheSinkAndCloses()
         {
             byte[] pcm = Helpers.Pcm(1);

@@ -85,6 +85,21 @@ namespace QuaviNor.Tests
         }
 
         [Fact]
+        public void FreshProfileRecordsIntoTheDefaultFolderThatExists()
+        {
+            // The product name FormYAR reads from its own assembly (the test runner has none).
+            string defaultFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "QuaviNor Audio Recorder");
+            Directory.CreateDirectory(defaultFolder);
+            string prefix = "Fresh" + Guid.NewGuid().ToString("N");
+            profile = new Profile(prefix, 1, 2);
+            profile.WriteProfileString("SettingsFileSaveFileNamePrefix", prefix);
+            FormYAR form = Open();
+            Record(form, 1000);
+            Assert.NotEmpty(Helpers.WavData(Directory.GetFiles(defaultFolder, prefix + "_*.wav").Single()));
+            Close(form);
+        }
+
+        [Fact]
         public void RecordsInTheFormatChosenInSettings()
         {
             profile.WriteProfileInt("Encode", (int)QuaviNor.Win32.Encode.MP3);
