@@ -543,7 +543,7 @@ namespace QuaviNor
             labelFormat.Text = "";
 
             labelFilename.Location = new System.Drawing.Point(23, 108);
-            labelFilename.Size = new System.Drawing.Size(ClientSize.Width-33, 14);
+            labelFilename.Size = new System.Drawing.Size(ClientSize.Width-33, 16);
             labelFilename.BackColor = Color.Transparent;
             labelFilename.ForeColor = Color.DarkBlue;
             labelFilename.Font = new Font("Verdana", 12, FontStyle.Regular, GraphicsUnit.Pixel);
@@ -1359,7 +1359,7 @@ namespace QuaviNor
 
         private void labelVOXSetText(string text)
         {
-            if (this.labelVOX.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 SetTextCallback d = new SetTextCallback(labelVOXSetText);
                 try
@@ -1378,7 +1378,7 @@ namespace QuaviNor
 
         private void labelVOXSetVisible(bool visible)
         {
-            if (this.labelVOX.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 SetVisibleCallback d = new SetVisibleCallback(labelVOXSetVisible);
                 try
@@ -1397,7 +1397,7 @@ namespace QuaviNor
         
         private void sliderVOXSetVisible(bool visible)
         {
-            if (this.sliderVOX.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 SetVisibleCallback d = new SetVisibleCallback(sliderVOXSetVisible);
                 try
@@ -2158,7 +2158,7 @@ namespace QuaviNor
                     labelFilenameSetText("");
 
                     // open for play after record
-                    enableSaveAfterRecord = profile.GetProfileBool("EnableSaveAfterRecord", false);
+                    enableSaveAfterRecord = profile.GetProfileBool("EnableSaveAfterRecord", true);
                     if (enableSaveAfterRecord)
                     {
                         RecoredButOpenForPlay = true;
@@ -2682,6 +2682,8 @@ namespace QuaviNor
 
         private void settingsPage_VOXLevelChanged(object sender, EventArgs e)
         {
+            // Raised on the Settings thread; the slider draws itself, so it is moved on the form's.
+            if (InvokeRequired) { Invoke(new EventHandler(settingsPage_VOXLevelChanged), sender, e); return; }
             sliderVOX.Position = (long)profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0);
             Vox = profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0);
             labelVOXSetText(Vox.ToString());

@@ -58,7 +58,6 @@ namespace QuaviNor.Tests
         [Fact]
         public void RecordStopReopensTheRecordingAndPlayPlaysIt()
         {
-            profile.WriteProfileBool("EnableSaveAfterRecord", true);
             string sink = Path.Combine(folder, "sink.pcm");
             FormYAR form = Open();
             Record(form, 1200);
@@ -96,6 +95,44 @@ namespace QuaviNor.Tests
             FormYAR form = Open();
             Record(form, 1000);
             Assert.NotEmpty(Helpers.WavData(Directory.GetFiles(defaultFolder, prefix + "_*.wav").Single()));
+            Close(form);
+        }
+
+        /// <summary>
+        /// Loads Settings and makes a change in it on a thread of its own, its events joined as
+        /// FormYAR.StartSettings joins them.
+        /// </summary>
+        private void InSettings(FormYAR form, Action<Settings> change)
+        {
+            System.Threading.Thread thread = new System.Threading.Thread(() =>
+            {
+                Settings settings = new Settings(ref profile);
+                settings.VOXSelectChanged += (sender, e) => Helpers.Call(form, "settingsPage_VOXSelectChanged", sender, e);
+                settings.VOXLevelChanged += (sender, e) => Helpers.Call(form, "settingsPage_VOXLevelChanged", sender, e);
+                Helpers.Call(settings, "Settings_Load", settings, EventArgs.Empty);
+                change(settings);
+                settings.Dispose();
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(Helpers.Pump(5000, () => !thread.IsAlive), "Settings did not finish");
+        }
+
+        [Fact]
+        public void VoxSwitchedOnInSettingsThenRecordAndSettingsAgainKeepTheProgramRunning()
+        {
+            FormYAR form = Open();
+            InSettings(form, settings =>
+            {
+                ((CheckBox)Helpers.Field(settings, "checkBoxVOX")).Checked = true;
+                ((NumericUpDown)Helpers.Field(settings, "numericUpDownVOXLevel")).Value = 10;
+            });
+            Record(form, 1000);
+            Assert.NotEmpty(Helpers.WavData(Recordings("QuaviNor_*.wav").Single()));
+            InSettings(form, settings => ((NumericUpDown)Helpers.Field(settings, "numericUpDownVOXLevel")).Value = 20);
+            Assert.True(((Label)Helpers.Field(form, "labelVOX")).Visible);
+            Assert.Equal("20", ((Label)Helpers.Field(form, "labelVOX")).Text);
+            Assert.Equal(20, ((QuaviNor.Windows.Forms.yySlider)Helpers.Field(form, "sliderVOX")).Position);
             Close(form);
         }
 
