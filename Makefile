@@ -21,9 +21,10 @@ test: build
 	t=$$(mktemp -d) && HOME=$$t XDG_CONFIG_HOME=$$t/.config MONO_IOMAP=all \
 	  xvfb-run -a mono $(XUNIT) bin/QuaviNor.Tests.dll -noshadow -parallel none; rc=$$?; rm -rf $$t; exit $$rc
 
-# The program (under Xvfb; XVFB= with a real DISPLAY), beside the licence server stand-in.
+# The program (under Xvfb; XVFB= with a real DISPLAY), beside the licence server stand-in, with
+# the stand-ins for Windows' explorer.exe and sndvol32.exe first on PATH.
 run: build
 	mono bin/LicenceServer.exe 8731 > /dev/null & server=$$!; \
-	MONO_IOMAP=all $(XVFB) mono bin/ElleTix.exe $(ARGS); rc=$$?; kill $$server; exit $$rc
+	PATH="$(CURDIR)/stubs:$$PATH" MONO_IOMAP=all $(XVFB) mono bin/ElleTix.exe $(ARGS); rc=$$?; kill $$server; exit $$rc
 
 .PHONY: install build test run
