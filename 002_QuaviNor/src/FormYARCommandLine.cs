@@ -656,8 +656,11 @@ namespace QuaviNor
                 else if (PLAY)
                 {
                     PLAY = false;
+                    // Cleared so that the close callback of this stop does not replay the file.
+                    bCommandLineTimer = false;
                     Player.PlayerStop();
                     Player.PlayerClose();
+                    OPEN = false;
                 }
             }
             catch
@@ -1174,8 +1177,11 @@ namespace QuaviNor
                 else if (PLAY)
                 {
                     PLAY = false;
+                    // Cleared so that the close callback of this stop does not replay the file.
+                    bCommandLineTimer = false;
                     Player.PlayerStop();
                     Player.PlayerClose();
+                    OPEN = false;
                 }
             }
             catch

@@ -10,7 +10,7 @@ namespace QuaviNor.Tests
     public class CommandLineTests
     {
         /// <summary>Runs one command line as Start hands it to FormYARCommandLine.</summary>
-        private static void Run(Profile profile, string commandLine, int milliseconds)
+        private static FormYARCommandLine Run(Profile profile, string commandLine, int milliseconds)
         {
             profile.WriteProfileString("sCommandLine", commandLine);
             FormYARCommandLine form = new FormYARCommandLine(ref profile);
@@ -19,6 +19,7 @@ namespace QuaviNor.Tests
             catch (ObjectDisposedException) { }
             Assert.True(Helpers.Pump(milliseconds, () => form.IsDisposed || !form.Visible), "the form did not close");
             form.Dispose();
+            return form;
         }
 
         /// <summary>Plays a WAV of pcm with a PLAY command line; returns what reached the sink.</summary>
@@ -29,7 +30,12 @@ namespace QuaviNor.Tests
             Helpers.WriteWav(Path.Combine(folder, "song.wav"), pcm);
             string sink = Path.Combine(folder, "sink.pcm");
             Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", sink);
-            try { Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder + more, 6000); }
+            try
+            {
+                FormYARCommandLine form = Run(profile, "PLAY =;FILE=song.wav;FOLDER=" + folder + more, 6000);
+                // Closing ends the playback for good: no replay was started and the file is closed.
+                Assert.False((bool)Helpers.Field(form, "PLAY") || (bool)Helpers.Field(form, "OPEN"), "playback restarted while closing");
+            }
             finally { Environment.SetEnvironmentVariable("QUAVINOR_WAVEOUT", null); }
             return System.IO.File.ReadAllBytes(sink);
         }
