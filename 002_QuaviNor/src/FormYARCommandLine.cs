@@ -791,6 +791,8 @@ namespace QuaviNor
                 if (RECORD == true)
                 {
                     Click_Stop();
+                    // The timed stop ends the run, as the timer and Cancel do.
+                    Invoke(new ThreadDelegate(Close));
                 }
                 return;
             }

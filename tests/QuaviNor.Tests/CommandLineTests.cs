@@ -50,6 +50,12 @@ namespace QuaviNor.Tests
             byte[] data = Helpers.WavData(Path.Combine(folder, "take.wav"));
             Assert.InRange(data.Length / 176400.0, 1.9, 3.3);
             Helpers.AssertPrefix(input, data);
+
+            // Without LENGTH, the timed stop of the settings ends the recording and the run.
+            profile.WriteProfileBool("SettingsPreferenceCheckBoxTimedStop", true);
+            profile.WriteProfileInt("SettingsPreferenceNumericUpDownTimedStopss", 1);
+            Run(profile, "RECORD =;FILE=timed;FOLDER=" + folder, 5000);
+            Assert.InRange(Helpers.WavData(Path.Combine(folder, "timed.wav")).Length / 176400.0, 0.9, 1.3);
         }
 
         [Fact]
