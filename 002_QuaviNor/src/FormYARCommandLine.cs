@@ -345,7 +345,14 @@ namespace QuaviNor
                     {
                         startInfo.Arguments = sArguments;
                     }
-                    Process.Start(startInfo);
+                    // A missing program, or no START, starts nothing; the form still closes.
+                    try
+                    {
+                        Process.Start(startInfo);
+                    }
+                    catch
+                    {
+                    }
                 }
 
                 // PROCESS always closes the form once its kill and start steps are done.

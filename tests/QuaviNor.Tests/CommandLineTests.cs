@@ -110,6 +110,17 @@ namespace QuaviNor.Tests
             Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("quavinorstarted").Length > 0));
             Run(profile, "PROCESS =;KILL=quavinorstarted.exe", 5000);
             Assert.True(Helpers.Pump(3000, () => Process.GetProcessesByName("quavinorstarted").Length == 0));
+            // A program that is not there, or no START at all, starts nothing and closes with no error.
+            Exception thrown = null;
+            System.Threading.ThreadExceptionEventHandler error = (sender, e) => thrown = e.Exception;
+            System.Windows.Forms.Application.ThreadException += error;
+            try
+            {
+                Run(profile, "PROCESS =;START=" + Path.Combine(folder, "missing"), 3000);
+                Run(profile, "PROCESS =;FOLDER=" + folder, 3000);
+            }
+            finally { System.Windows.Forms.Application.ThreadException -= error; }
+            Assert.Null(thrown);
         }
     }
 
