@@ -2398,8 +2398,8 @@ namespace QuaviNor
                     FileClose();
                 }
 
-                // AllowDelete
-                if (File.Exists(fName))
+                // AllowDelete, unless the target is the recording itself
+                if (File.Exists(fName) && !string.Equals(Path.GetFullPath(fName), Path.GetFullPath(AllowManualSaveFileName), StringComparison.OrdinalIgnoreCase))
                 {
                     File.Delete(fName);
                 }
@@ -2407,8 +2407,10 @@ namespace QuaviNor
                 // Move
                 File.Move(AllowManualSaveFileName, fName);
             }
-            catch
+            catch (Exception ex)
             {
+                // The recording stays where it was recorded.
+                MessageBox.Show(ex.Message, Application.ProductName);
             }
 
             // Runs even if the move failed.

@@ -80,6 +80,21 @@ namespace QuaviNor.Tests
             Helpers.Call(form, "saveFileDialog1_FileOk", new SaveFileDialog { FileName = saved }, new System.ComponentModel.CancelEventArgs());
             Assert.False(System.IO.File.Exists(recording));
             Assert.Equal(data, Helpers.WavData(saved));
+
+            // Saved onto itself, a recording is kept; a save that fails says so.
+            Record(form, 600);
+            recording = Recordings("QuaviNor_*.wav").Single();
+            data = Helpers.WavData(recording);
+            Helpers.Call(form, "saveFileDialog1_FileOk", new SaveFileDialog { FileName = recording }, new System.ComponentModel.CancelEventArgs());
+            Assert.Equal(data, Helpers.WavData(recording));
+            Record(form, 600);
+            string second = Recordings("QuaviNor_*.wav").Single(f => f != recording);
+            using (Helpers.MessageBoxes boxes = new Helpers.MessageBoxes())
+            {
+                Helpers.Call(form, "saveFileDialog1_FileOk", new SaveFileDialog { FileName = Path.Combine(folder, "none", "x.wav") }, new System.ComponentModel.CancelEventArgs());
+                Assert.Equal(1, boxes.Count);
+            }
+            Assert.True(System.IO.File.Exists(second));
             Close(form);
         }
 
