@@ -1660,8 +1660,10 @@ namespace QuaviNor
                 }
             }
 
-            // by track split
-            if (bRecSplit01 == true)
+            // by track split, under the lock that Stop takes, so a stop cannot come between the
+            // close and the next open, and no file is opened once recording has stopped
+            lock (Writer)
+            if (bRecSplit01 == true && RECORD == true)
             {
                 // <1 second, erase it
                 if (channel01RecordedTime > 10000000)
@@ -2150,11 +2152,14 @@ namespace QuaviNor
                 if (RECORD)
                 {
                     // The flags are cleared before Stop01, so buffers still arriving are ignored
-                    // by the data callback.
-                    RECORD = false;
-                    RECORDPAUSE = false;
+                    // by the data callback. The lock waits out a track split in progress.
+                    lock (Writer)
+                    {
+                        RECORD = false;
+                        RECORDPAUSE = false;
 
-                    Stop01();
+                        Stop01();
+                    }
                     labelFilenameSetText("");
 
                     // open for play after record
