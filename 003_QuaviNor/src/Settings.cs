@@ -1275,8 +1275,21 @@ namespace QuaviNor
 
 			int iInputDeviceId = comboBoxInputDevice.SelectedIndex;
 			string strName = comboBoxInputDevice.SelectedItem.ToString();
+			// The list leaves out devices whose mixer does not open, so the device id is found by
+			// name, as SelectWaveInDevice finds it.
+			for (uint ulDeviceId0 = 0; ulDeviceId0 < Mixer.MixerwaveInGetNumDevs(); ulDeviceId0++)
+			{
+				Mixer.MixerOpenFromWaveInId(ulDeviceId0);
+				string strName2 = Mixer.MixerwaveInDeviceName(ulDeviceId0);
+				Mixer.MixerClose();
+				if (strName.Equals(strName2))
+				{
+					iInputDeviceId = (int)ulDeviceId0;
+					break;
+				}
+			}
 			// Both are stored. The name is what later loads use to find the device again, and the
-			// index is passed to MixerOpenFromWaveInId.
+			// id is passed to MixerOpenFromWaveInId.
 			profile.WriteProfileInt("waveInDeviceId", iInputDeviceId );
 			profile.WriteProfileString("waveInDeviceName", strName);
 
