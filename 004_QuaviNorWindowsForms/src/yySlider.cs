@@ -61,6 +61,10 @@ namespace QuaviNor.Windows.Forms {
              bitmapDraw.Dispose();
           }
 
+          if (bitmapBGD != null) {
+             bitmapBGD.Dispose();
+          }
+
           // Image names are manifest resources looked up in this type's namespace. A name passed
           // to LoadSliderImage must exist there or the Bitmap constructor throws.
           bitmapChannel = new Bitmap(this.GetType(), channel);
@@ -79,6 +83,7 @@ namespace QuaviNor.Windows.Forms {
           SolidBrush solidBrush = new SolidBrush(this.BackColor);
 
           grfxBGD.FillRectangle(solidBrush, rectTemp);
+          solidBrush.Dispose();
           grfxBGD.Dispose(); 
 
           // The control always takes the channel image's size, whatever size layout asked for.
@@ -90,6 +95,7 @@ namespace QuaviNor.Windows.Forms {
           rectThumb = new Rectangle(ptThumb, sizeThumb);
           DrawSlider(grfx, ptThumb);
           grfx.Dispose(); 
+          base.OnResize(ea);
        }
 
        /// <summary>
@@ -217,6 +223,9 @@ namespace QuaviNor.Windows.Forms {
              } 
              if (bitmapDraw != null) { 
                 bitmapDraw.Dispose();
+             }
+             if (bitmapBGD != null) { 
+                bitmapBGD.Dispose();
              }
           } 
           // Call Dispose on your base class.

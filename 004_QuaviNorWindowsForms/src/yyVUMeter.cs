@@ -136,6 +136,10 @@ namespace QuaviNor.Windows.Forms {
              if (bitmapDraw != null) { 
                 bitmapDraw.Dispose();
              }          
+
+             if (bitmapBGD != null) { 
+                bitmapBGD.Dispose();
+             }
           }
           base.Dispose(disposing);
        }
@@ -186,11 +190,12 @@ namespace QuaviNor.Windows.Forms {
                 return;
              }
              if (bDecibel) {
+                level = value;
                 lock (this) {
                    // droprate restarts at 1, so each new reading falls slowly at first.
                    droprate = 1;
                    // Log mapping: 32767 gives 25, 999 gives 25 * 3 / 4.52 = 16, and 0 gives 0.
-                   // Each value replaces the display outright, and level itself is not stored.
+                   // Each value replaces the display outright.
                    m_Level = (int) ((double) NumLevels * 
                       (Math.Log10((double) (value + 1)) / MaxConstant));
                 }
