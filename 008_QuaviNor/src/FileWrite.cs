@@ -40,9 +40,6 @@ namespace QuaviNor
             wfx.cbSize = 0;
 
             Open(filename, ref wfx, bitrate);
-            // This sets opened to true even when the native open failed, replacing the result the
-            // inner Open just stored.
-            opened = true;
         }
 
         public void Open(string filename, ref WAVEFORMATEX wfx, UInt32 bitrate)
