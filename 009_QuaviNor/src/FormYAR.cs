@@ -331,9 +331,9 @@ namespace QuaviNor
             Y2 = SystemInformation.CaptionHeight;
             Y = Y1 + Y2;
             X = SystemInformation.FixedFrameBorderSize.Width;
-            // The window grows by the left border and the caption, so the client area fits the
-            // image exactly.
-            Size = bitmapDraw.Size + new Size(X, Y);
+            // The window grows by both side borders, the caption and the bottom border, so the
+            // client area fits the image exactly.
+            Size = bitmapDraw.Size + new Size(2 * X, Y + Y1);
 
             // Attain WindowRectangle Region for clipping
             Rectangle rd = new Rectangle(X, Y, ClientSize.Width, ClientSize.Height);
