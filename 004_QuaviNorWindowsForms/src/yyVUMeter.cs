@@ -59,6 +59,7 @@ namespace QuaviNor.Windows.Forms {
           SolidBrush solidBrush = new SolidBrush(this.BackColor);
 
           grfxBGD.FillRectangle(solidBrush, rectTemp);
+          solidBrush.Dispose();
           grfxBGD.Dispose(); 
        }
 
@@ -194,10 +195,10 @@ namespace QuaviNor.Windows.Forms {
                 lock (this) {
                    // droprate restarts at 1, so each new reading falls slowly at first.
                    droprate = 1;
-                   // Log mapping: 32767 gives 25, 999 gives 25 * 3 / 4.52 = 16, and 0 gives 0.
+                   // Log mapping: 32767 gives 25, 999 gives 25 * 3 / 4.52 = 16, and 0 or less gives 0.
                    // Each value replaces the display outright.
                    m_Level = (int) ((double) NumLevels * 
-                      (Math.Log10((double) (value + 1)) / MaxConstant));
+                      (Math.Log10((double) (Math.Max(value, 0) + 1)) / MaxConstant));
                 }
              } else {
                 level = value;
