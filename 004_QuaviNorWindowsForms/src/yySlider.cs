@@ -186,10 +186,11 @@ namespace QuaviNor.Windows.Forms {
                    PositionGrabbed(this, new EventArgs());            
                 }
              } else {
-                // With PlusMinus on, a press right of the thumb adds one unit and a press left of
-                // it subtracts one, clamped to the range. These steps don't raise PositionChanged.
+                // With PlusMinus on, a press on or right of the thumb's right edge adds one unit and
+                // a press on or left of its left edge subtracts one, clamped to the range. These
+                // steps don't raise PositionChanged.
                 if (plusminus && MouseThumb > 0 && 
-                       MouseThumb>bitmapThumb.Width) {
+                       MouseThumb>=bitmapThumb.Width) {
                    position += 1;
                    if (position > maximum) {
                       position = maximum;
@@ -199,7 +200,7 @@ namespace QuaviNor.Windows.Forms {
                    SetPosition(posTemp);
 
                 } else {
-                   if (plusminus && MouseThumb < 0) {
+                   if (plusminus && MouseThumb <= 0) {
                       position -= 1;
                       if (position < minimum) {
                          position = minimum;
