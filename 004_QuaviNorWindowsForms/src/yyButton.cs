@@ -171,7 +171,7 @@ namespace QuaviNor.Windows.Forms
 			}
 						
 			// Types 3 to 13 get their clip region trimmed to a rounded rectangle, using 42x35
-			// corner arcs on a frame of one row's size.
+			// corner arcs on a frame of one row's size; types 0 to 2 clear it.
 			if (buttonType >= 3) // 타원형 버튼...
 			{
 				GraphicsPath path = new GraphicsPath() ;
@@ -185,6 +185,10 @@ namespace QuaviNor.Windows.Forms
 				path.AddArc(rectPath.Left,  rectPath.Top,     szArc.Width, szArc.Height, 180F, 90F); // left up
 
 				this.Region = new Region(path) ;
+			}
+			else
+			{
+				this.Region = null ;
 			}
 			
 			// Every type change resets the button to its normal look.
