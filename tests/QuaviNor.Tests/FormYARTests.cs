@@ -51,6 +51,10 @@ namespace QuaviNor.Tests
         {
             form.Close();
             form.Dispose();
+            // libgdiplus can free a font twice when the finalizer thread drops an old window's
+            // fonts while the next window makes its own, so they are dropped here.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         private string[] Recordings(string pattern) { return Directory.GetFiles(folder, pattern).OrderBy(f => f).ToArray(); }
