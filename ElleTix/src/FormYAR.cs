@@ -981,12 +981,12 @@ namespace QuaviNor
             this.Name = "FormYAR";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "QuaviNor Audio Recorder";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FormYAR3_FormClosed);
-            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.FormYAR3_DragDrop);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.FormYAR3_Paint);
-            this.DragOver += new System.Windows.Forms.DragEventHandler(this.FormYAR3_DragOver);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormYAR3_FormClosing);
-            this.Load += new System.EventHandler(this.FormYAR3_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FormYAR_FormClosed);
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.FormYAR_DragDrop);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.FormYAR_Paint);
+            this.DragOver += new System.Windows.Forms.DragEventHandler(this.FormYAR_DragOver);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormYAR_FormClosing);
+            this.Load += new System.EventHandler(this.FormYAR_Load);
             this.contextMenuStrip1.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -1020,7 +1020,7 @@ namespace QuaviNor
         /// <summary>
         /// Override Form Load Event.
         /// </summary>
-        private void FormYAR3_Load(object sender, EventArgs e)
+        private void FormYAR_Load(object sender, EventArgs e)
         {
             // Hide Window (Show it later)
             Hide();
@@ -1109,7 +1109,7 @@ namespace QuaviNor
             Opacity = (double)opacity10 / 10;
         }
 
-        private void FormYAR3_FormClosing(object sender, FormClosingEventArgs e)
+        private void FormYAR_FormClosing(object sender, FormClosingEventArgs e)
         {
             // at play, Cannot Close
             if (RECORD || PLAY)
@@ -1119,7 +1119,7 @@ namespace QuaviNor
             }
         }
 
-        private void FormYAR3_FormClosed(object sender, FormClosedEventArgs e)
+        private void FormYAR_FormClosed(object sender, FormClosedEventArgs e)
         {
             // clean up
             IsAliveThreadAbort();
@@ -2460,7 +2460,7 @@ namespace QuaviNor
 			contextMenuStrip1.Show(this, this.PointToClient(Control.MousePosition));
 		}
 
-		private void FormYAR3_DragDrop(object sender, DragEventArgs e)
+		private void FormYAR_DragDrop(object sender, DragEventArgs e)
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
@@ -2488,7 +2488,7 @@ namespace QuaviNor
 			}
 		}
 
-		private void FormYAR3_DragOver(object sender, DragEventArgs e)
+		private void FormYAR_DragOver(object sender, DragEventArgs e)
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
@@ -2560,7 +2560,7 @@ namespace QuaviNor
 		/// <summary>
 		/// Paint background
 		/// </summary>
-		private void FormYAR3_Paint(object sender, PaintEventArgs e)
+		private void FormYAR_Paint(object sender, PaintEventArgs e)
 		{
 			e.Graphics.DrawImage(bitmapDraw, new Rectangle(0, 0, bitmapDraw.Width, bitmapDraw.Height));
 		}

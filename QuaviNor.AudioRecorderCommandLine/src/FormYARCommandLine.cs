@@ -174,9 +174,9 @@ namespace QuaviNor
             this.Name = "FormYARCommandLine";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "QuaviNor Audio Recorder";
-            this.FormClosed += new FormClosedEventHandler(FormYAR3_FormClosed);
-            this.FormClosing += new FormClosingEventHandler(FormYAR3_FormClosing);
-            this.Load += new EventHandler(FormYAR3_Load);
+            this.FormClosed += new FormClosedEventHandler(FormYARCommandLine_FormClosed);
+            this.FormClosing += new FormClosingEventHandler(FormYARCommandLine_FormClosing);
+            this.Load += new EventHandler(FormYARCommandLine_Load);
             this.ResumeLayout(false);
         }
 
@@ -637,7 +637,7 @@ namespace QuaviNor
         }
  
         // Form Load Display Settings
-        private void FormYAR3_Load(object sender, System.EventArgs e)
+        private void FormYARCommandLine_Load(object sender, System.EventArgs e)
         {
             // The command is read from the profile. An empty value leaves the window open and
             // idle.
@@ -648,7 +648,7 @@ namespace QuaviNor
             }
         }
 
-        private void FormYAR3_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        private void FormYARCommandLine_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // Reset Recording or Playing...
             try
@@ -675,7 +675,7 @@ namespace QuaviNor
             }
         }
 
-        private void FormYAR3_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
+        private void FormYARCommandLine_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
             // Release Recorder Instances
              Recorder.RecorderDelete();
@@ -1129,7 +1129,7 @@ namespace QuaviNor
             }
             Player.PlayerGetChannel();
 
-            // Click_Play and FormYAR3_FormClosed only act on the player while this is set.
+            // Click_Play and FormYARCommandLine_FormClosed only act on the player while this is set.
             OPEN = true;
         }
         //

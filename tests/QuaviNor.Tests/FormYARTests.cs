@@ -234,7 +234,7 @@ namespace QuaviNor.Tests
             try
             {
                 DataObject drop = new DataObject(DataFormats.FileDrop, new[] { song });
-                Helpers.Call(form, "FormYAR3_DragDrop", form, new DragEventArgs(drop, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+                Helpers.Call(form, "FormYAR_DragDrop", form, new DragEventArgs(drop, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
                 Assert.True(Flag(form, "OPEN") && Flag(form, "PLAY"));
                 whilePlaying(form);
                 if (Flag(form, "PLAY")) Click(form, "Click_Stop");
