@@ -10,7 +10,7 @@ namespace QuaviNor
     /// <summary>
     /// What the dual-mono and time-shift modes share: the way back to the other modes and Exit,
     /// their own recorder callbacks while shown, and the recording format and file names of
-    /// Settings, as FormYAR.Rec01 uses them. Closing stops a recording first.
+    /// Settings, as FormYAR.RecordStart uses them. Closing stops a recording first.
     /// </summary>
     public abstract class FormRecorderMode : Form
     {
@@ -113,7 +113,7 @@ namespace QuaviNor
         }
 
         /// <summary>
-        /// A new file in the save folder named as FormYAR.Rec01 names its files, with mark after
+        /// A new file in the save folder named as FormYAR.RecordStart names its files, with mark after
         /// the time.
         /// </summary>
         protected string RecordingFileName(string mark, string extension)

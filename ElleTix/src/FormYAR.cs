@@ -1426,7 +1426,7 @@ namespace QuaviNor
             byte[] buf01 = lpWaveData;
             int mono = profile.GetProfileInt("waveInDeviceInputChannel",0);
             // A non-zero waveInDeviceInputChannel copies one input channel into both output
-            // channels. Rec01 starts this mode only with nChannels 2, so frames are 4 bytes at 16
+            // channels. RecordStart starts this mode only with nChannels 2, so frames are 4 bytes at 16
             // bits and 2 bytes at 8 bits.
             if (mono != 0)
             {
@@ -1622,7 +1622,7 @@ namespace QuaviNor
                 {
                     totalRecordedBytes += dwDataLength;
                     // Converts bytes to 100-ns units: 176400 bytes at 176400 bytes/s gives
-                    // 10,000,000, one second. nAvgBytesPerSec must be non-zero; Rec01 sets it
+                    // 10,000,000, one second. nAvgBytesPerSec must be non-zero; RecordStart sets it
                     // before input starts.
                     totalRecordedTime = totalRecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
 
@@ -1679,7 +1679,7 @@ namespace QuaviNor
                 }
 
                 // Start
-                Rec01();
+                RecordStart();
 
                 // zero
                 channel01RecordedTime = 0;
@@ -1844,7 +1844,7 @@ namespace QuaviNor
 				}
 
 				// Open File in recording directory
-				if (Rec01() == true)
+				if (RecordStart() == true)
 				{
 					//
 					ButtonStates(ButtonState.Disable, ButtonState.Disable, ButtonState.Enable, ButtonState.Enable, ButtonState.Disable, ButtonState.Enable, ButtonState.Disable);
@@ -1858,7 +1858,7 @@ namespace QuaviNor
         /// also reset the session and start input. Track counters are reset in every case. Returns
         /// false when single-channel input is set and the format is not stereo.
         /// </summary>
-        private bool Rec01()
+        private bool RecordStart()
         {
             // Reset track counters
             channel01RecordedTime = 0;
@@ -1967,7 +1967,7 @@ namespace QuaviNor
                     break;
             }
 
-            // used at Rec01 AND Stop01
+            // used at RecordStart AND RecordStop
             AllowManualSaveFileName = strFileName2;
 
             // Single input channel can be used only for stereo
@@ -2151,14 +2151,14 @@ namespace QuaviNor
                 //
                 if (RECORD)
                 {
-                    // The flags are cleared before Stop01, so buffers still arriving are ignored
+                    // The flags are cleared before RecordStop, so buffers still arriving are ignored
                     // by the data callback. The lock waits out a track split in progress.
                     lock (Writer)
                     {
                         RECORD = false;
                         RECORDPAUSE = false;
 
-                        Stop01();
+                        RecordStop();
                     }
                     labelFilenameSetText("");
 
@@ -2215,8 +2215,8 @@ namespace QuaviNor
             #endregion Stop
         }
 
-        // Stop01
-        private void Stop01()
+        // RecordStop
+        private void RecordStop()
         {
             try
             {
@@ -2892,7 +2892,7 @@ namespace QuaviNor
                     RECORD = false;
                     RECORDPAUSE = false;
 
-                    Stop01();
+                    RecordStop();
                 }
                 else if (PLAY)
                 {

@@ -22,7 +22,7 @@ namespace QuaviNor
 
         private delegate void ThreadDelegate();
         /// <summary>
-        /// Default 44100 Hz × 2 bytes × 2 channels. Rec01 recomputes it from the opened format.
+        /// Default 44100 Hz × 2 bytes × 2 channels. RecordStart recomputes it from the opened format.
         /// </summary>
         private long nAvgBytesPerSec = 44100 * (16 / 8) * 2; //176400;
         // Mixer Out device
@@ -486,7 +486,7 @@ namespace QuaviNor
 
                 string profileString = profile.GetProfileString("SettingsFileSaveFileNamePrefix", "QuaviNor");
                 // Default name is prefix_YYYYMMDD_HHMMSS_mmm, with the year unpadded and no
-                // extension. Rec01 adds the extension, and a FILE pair replaces the whole name.
+                // extension. RecordStart adds the extension, and a FILE pair replaces the whole name.
                 string fileName = profileString + "_" + currentDateTime.Year + currentDateTime.Month.ToString("00") + currentDateTime.Day.ToString("00") +
                     "_" + currentDateTime.Hour.ToString("00") + currentDateTime.Minute.ToString("00") + currentDateTime.Second.ToString("00") + "_" +  currentDateTime.Millisecond.ToString("000");
                 profile.WriteProfileString("CommandLineFileName", fileName);
@@ -658,7 +658,7 @@ namespace QuaviNor
                 if (RECORD)
                 {
                     RECORD = false;
-                    Stop01();
+                    RecordStop();
                 }
                 else if (PLAY)
                 {
@@ -725,7 +725,7 @@ namespace QuaviNor
             // with any other nonzero value the right sample is. 0 passes the buffer through
             // unchanged. The loops assume interleaved stereo frames: 4 bytes per frame at 16 bits,
             // 2 bytes at 8 bits. p2 must be a whole number of frames or the indexing runs past the
-            // end. Rec01 refuses to record unless nChannels is 2.
+            // end. RecordStart refuses to record unless nChannels is 2.
             byte[] source = p1;
             int nSyncSource = profile.GetProfileInt("waveInDeviceInputChannel", 0);
             if (nSyncSource != 0)
@@ -882,12 +882,12 @@ namespace QuaviNor
                 TimedRecordStop = (profileInt * 3600 + profileInt2 * 60 + profileInt3);
             }
 
-            Rec01();
+            RecordStart();
         }
         //
         // WMA on Busy Mode...But MP3 on Thread by Callback Event
         //
-        private bool Rec01()
+        private bool RecordStart()
         {
             channel01RecordedTime = 0;
             channel01RecordedBytes = 0;
@@ -1009,7 +1009,7 @@ namespace QuaviNor
                 // nBit / 8 is integer division: 2 × 44100 × 2 = 176400 bytes per second; 8 bits
                 // gives 1 byte.
                 nAvgBytesPerSec = (nChannels) * nHz * (nBit / 8);
-                // Raised for the recording and lowered to High again in Stop01.
+                // Raised for the recording and lowered to High again in RecordStop.
                 Writer.Priority(ProcessPriorityClass.RealTime);
                 // Turn On MonitorWaveIn
                 Recorder.RecorderRecordMonitorOn(nChannels, (int)nHz, nBit);
@@ -1070,7 +1070,7 @@ namespace QuaviNor
                 if (RECORD == true)
                 {
                     RECORD = false;
-                    Stop01();
+                    RecordStop();
                 }
                 else if (PLAY == true)
                 {
@@ -1092,7 +1092,7 @@ namespace QuaviNor
         //
         // Stop Recording
         //
-        private void Stop01()
+        private void RecordStop()
         {
             // Turn Off MonitorWaveIn
             try
@@ -1181,7 +1181,7 @@ namespace QuaviNor
                 if (RECORD)
                 {
                     RECORD = false;
-                    Stop01();
+                    RecordStop();
                 }
                 else if (PLAY)
                 {
