@@ -108,7 +108,7 @@ namespace QuaviNor
         /// <summary>
         /// Track Split
         /// </summary>
-        private bool bRecSplit01 = false;
+        private bool bRecSplit = false;
 
         /// <summary>
         /// Player flag.
@@ -126,9 +126,9 @@ namespace QuaviNor
         private bool RECORD = false;
 
         /// <summary>
-        /// RecoredButOpenForPlay flag.
+        /// RecordedButOpenForPlay flag.
         /// </summary>
-        private bool RecoredButOpenForPlay = false;
+        private bool RecordedButOpenForPlay = false;
 
         /// <summary>
         /// Update Slider1 Position or not.
@@ -225,10 +225,10 @@ namespace QuaviNor
         private long totalRecordedTime;
 
         /// <summary>
-        /// Recorded Bytes Count, Tracks 01
+        /// Recorded Bytes Count, current track
         /// </summary>
-        private long channel01RecordedBytes;
-        private long channel01RecordedTime;
+        private long trackRecordedBytes;
+        private long trackRecordedTime;
 
         /// <summary>
         /// One Time Out Second
@@ -1423,7 +1423,7 @@ namespace QuaviNor
 
         void RecorderWaveInDataFunc(byte[] lpWaveData, Int32 dwDataLength, ref CallBackParam p)
         {
-            byte[] buf01 = lpWaveData;
+            byte[] waveData = lpWaveData;
             int mono = profile.GetProfileInt("waveInDeviceInputChannel",0);
             // A non-zero waveInDeviceInputChannel copies one input channel into both output
             // channels. RecordStart starts this mode only with nChannels 2, so frames are 4 bytes at 16
@@ -1432,7 +1432,7 @@ namespace QuaviNor
             {
                 // A fresh buffer of the same length, so lpWaveData is left untouched. With 0 the
                 // incoming buffer is written as it is.
-                buf01 = new byte[dwDataLength];
+                waveData = new byte[dwDataLength];
                            
                 // 1 takes the left sample (frame bytes 0-1, or byte 0 at 8 bits). Any other
                 // non-zero value takes the right one (bytes 2-3, or byte 1).
@@ -1446,12 +1446,12 @@ namespace QuaviNor
                             srcIndex += 4, dstIndex += 4)
                         {
                             // Left
-                            buf01[dstIndex + 0] = lpWaveData[srcIndex + 0];
-                            buf01[dstIndex + 1] = lpWaveData[srcIndex + 1];
+                            waveData[dstIndex + 0] = lpWaveData[srcIndex + 0];
+                            waveData[dstIndex + 1] = lpWaveData[srcIndex + 1];
 
                             // Right
-                            buf01[dstIndex + 2] = lpWaveData[srcIndex + 0];
-                            buf01[dstIndex + 3] = lpWaveData[srcIndex + 1];
+                            waveData[dstIndex + 2] = lpWaveData[srcIndex + 0];
+                            waveData[dstIndex + 3] = lpWaveData[srcIndex + 1];
                         }
                     }
                     else // nBit == 8)
@@ -1461,10 +1461,10 @@ namespace QuaviNor
                             srcIndex += 2, dstIndex += 2)
                         {
                             // Left
-                            buf01[dstIndex + 0] = lpWaveData[srcIndex + 0];
+                            waveData[dstIndex + 0] = lpWaveData[srcIndex + 0];
 
                             // Right
-                            buf01[dstIndex + 1] = lpWaveData[srcIndex + 0];
+                            waveData[dstIndex + 1] = lpWaveData[srcIndex + 0];
                         }
                     }
                 }
@@ -1478,12 +1478,12 @@ namespace QuaviNor
                             srcIndex += 4, dstIndex += 4)
                         {
                             // Left
-                            buf01[dstIndex + 0] = lpWaveData[srcIndex + 2];
-                            buf01[dstIndex + 1] = lpWaveData[srcIndex + 3];
+                            waveData[dstIndex + 0] = lpWaveData[srcIndex + 2];
+                            waveData[dstIndex + 1] = lpWaveData[srcIndex + 3];
 
                             // Right
-                            buf01[dstIndex + 2] = lpWaveData[srcIndex + 2];
-                            buf01[dstIndex + 3] = lpWaveData[srcIndex + 3];
+                            waveData[dstIndex + 2] = lpWaveData[srcIndex + 2];
+                            waveData[dstIndex + 3] = lpWaveData[srcIndex + 3];
                         }
                     }
                     else // nBit == 8)
@@ -1493,10 +1493,10 @@ namespace QuaviNor
                             srcIndex += 2, dstIndex += 2)
                         {
                             // Left
-                            buf01[dstIndex + 0] = lpWaveData[srcIndex + 1];
+                            waveData[dstIndex + 0] = lpWaveData[srcIndex + 1];
 
                             // Right
-                            buf01[dstIndex + 1] = lpWaveData[srcIndex + 1];
+                            waveData[dstIndex + 1] = lpWaveData[srcIndex + 1];
                         }
                     }
                 }
@@ -1551,7 +1551,7 @@ namespace QuaviNor
                             sevenSegment1.SetValue = totalRecordedTime;
                             break;
                         case 2: // 2-track
-                            sevenSegment1.SetValue = channel01RecordedTime;
+                            sevenSegment1.SetValue = trackRecordedTime;
                             break;
                     }
                 }
@@ -1591,7 +1591,7 @@ namespace QuaviNor
                     bTrackSplit = profile.GetProfileBool("SettingsPreferenceVOXTrackSplit");
                     if ((bTrackSplit == true) && (bRecordedButNotSavedYet))
                     {
-                        bRecSplit01 = true;
+                        bRecSplit = true;
                     }
                 }
 
@@ -1626,11 +1626,11 @@ namespace QuaviNor
                     // before input starts.
                     totalRecordedTime = totalRecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
 
-                    channel01RecordedBytes += dwDataLength;
-                    channel01RecordedTime = channel01RecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
+                    trackRecordedBytes += dwDataLength;
+                    trackRecordedTime = trackRecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
 
                     bRecordedButNotSavedYet = true;
-                    Writer.Write(buf01, dwDataLength);
+                    Writer.Write(waveData, dwDataLength);
                 }
             }
             else
@@ -1638,11 +1638,11 @@ namespace QuaviNor
                 totalRecordedBytes += dwDataLength;
                 totalRecordedTime = totalRecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
 
-                channel01RecordedBytes += dwDataLength;
-                channel01RecordedTime = channel01RecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
+                trackRecordedBytes += dwDataLength;
+                trackRecordedTime = trackRecordedBytes * 1000 * 10000 / nAvgBytesPerSec;
 
                 bRecordedButNotSavedYet = true;
-                Writer.Write(buf01, dwDataLength);
+                Writer.Write(waveData, dwDataLength);
             }
 
             // time split 
@@ -1654,19 +1654,19 @@ namespace QuaviNor
                 // track ends on the first buffer past the limit.
                 Int64 TSplitTime = ((Int64)(decimal.Parse(sTSplitTime))) * 1000 * 10000;
 
-                if (channel01RecordedTime > TSplitTime)
+                if (trackRecordedTime > TSplitTime)
                 {
-                    bRecSplit01 = true;
+                    bRecSplit = true;
                 }
             }
 
             // by track split, under the lock that Stop takes, so a stop cannot come between the
             // close and the next open, and no file is opened once recording has stopped
             lock (Writer)
-            if (bRecSplit01 == true && RECORD == true)
+            if (bRecSplit == true && RECORD == true)
             {
                 // <1 second, erase it
-                if (channel01RecordedTime > 10000000)
+                if (trackRecordedTime > 10000000)
                 {
                     Writer.Close();
                 }
@@ -1682,12 +1682,12 @@ namespace QuaviNor
                 RecordStart();
 
                 // zero
-                channel01RecordedTime = 0;
-                channel01RecordedBytes = 0;
+                trackRecordedTime = 0;
+                trackRecordedBytes = 0;
 
-                // bRecSplit01 is not for play, but for record
+                // bRecSplit is not for play, but for record
                 // therefore, it should be false;
-                bRecSplit01 = false;
+                bRecSplit = false;
                 // The new file starts with nothing unsaved. This also keeps the VOX block from
                 // asking for another split until sound has been written.
                 bRecordedButNotSavedYet = false;
@@ -1861,8 +1861,8 @@ namespace QuaviNor
         private bool RecordStart()
         {
             // Reset track counters
-            channel01RecordedTime = 0;
-            channel01RecordedBytes = 0;
+            trackRecordedTime = 0;
+            trackRecordedBytes = 0;
 
             // CreateFile
             DateTime dt = System.DateTime.Now;
@@ -1985,7 +1985,7 @@ namespace QuaviNor
             if (RECORD == false)
             {
                 // Track Split
-                bRecSplit01 = false;
+                bRecSplit = false;
                 totalRecordedTime = 0;
                 totalRecordedBytes = 0;
 
@@ -2002,7 +2002,7 @@ namespace QuaviNor
                 // Record Flag
                 RECORD = true;
                 RECORDPAUSE = false;
-                RecoredButOpenForPlay = false;
+                RecordedButOpenForPlay = false;
 
                 // Display
                 ShowCurrentRecordingFormat();
@@ -2166,7 +2166,7 @@ namespace QuaviNor
                     enableSaveAfterRecord = profile.GetProfileBool("EnableSaveAfterRecord", true);
                     if (enableSaveAfterRecord)
                     {
-                        RecoredButOpenForPlay = true;
+                        RecordedButOpenForPlay = true;
                         // The file just closed is opened for playback, which makes Play and Save
                         // available. Save later moves this same file.
                         FileOpen(AllowManualSaveFileName);
@@ -2185,7 +2185,7 @@ namespace QuaviNor
                     Player.PlayerStop();
 
                     // After playing back a fresh recording, the Save button stays enabled.
-                    if (RecoredButOpenForPlay == true)
+                    if (RecordedButOpenForPlay == true)
                     {
                         ButtonStates(ButtonState.Disable, ButtonState.Enable, ButtonState.Disable, ButtonState.Disable, ButtonState.Disable, ButtonState.Enable, ButtonState.Enable);
                     }
@@ -2355,7 +2355,7 @@ namespace QuaviNor
                 try
                 {
                     //
-                    bRecSplit01 = true;
+                    bRecSplit = true;
 
                     //
                     ButtonStates(ButtonState.Disable, ButtonState.Disable, ButtonState.Enable, ButtonState.Enable, ButtonState.Disable, ButtonState.Enable, ButtonState.Disable);
@@ -2422,7 +2422,7 @@ namespace QuaviNor
             ButtonStates(ButtonState.Enable, ButtonState.Disable, ButtonState.Disable, ButtonState.Disable, ButtonState.Enable, ButtonState.Disable, ButtonState.Disable);
 
             // Display
-            RecoredButOpenForPlay = false;
+            RecordedButOpenForPlay = false;
             ShowCurrentRecordingFormat();
         }
 
@@ -2434,7 +2434,7 @@ namespace QuaviNor
 
         private void ClickFileClose()
         {
-            RecoredButOpenForPlay = false;
+            RecordedButOpenForPlay = false;
 
             // Display
             ShowCurrentRecordingFormat();

@@ -65,8 +65,8 @@ namespace QuaviNor
         private long totalRecordedBytes;
         private long totalRecordedTime;
 	
-        private long channel01RecordedBytes;
-        private long channel01RecordedTime;
+        private long trackRecordedBytes;
+        private long trackRecordedTime;
  
         public FormYARCommandLine(ref Profile profile)
         {
@@ -810,8 +810,8 @@ namespace QuaviNor
             // been recorded.
             totalRecordedTime = (totalRecordedBytes * 1000 * 10000) / nAvgBytesPerSec;
 
-            channel01RecordedBytes += p2;
-            channel01RecordedTime = (channel01RecordedBytes * 1000 * 10000) / nAvgBytesPerSec;
+            trackRecordedBytes += p2;
+            trackRecordedTime = (trackRecordedBytes * 1000 * 10000) / nAvgBytesPerSec;
 
             Writer.Write(source, p2);
             
@@ -889,8 +889,8 @@ namespace QuaviNor
         //
         private bool RecordStart()
         {
-            channel01RecordedTime = 0;
-            channel01RecordedBytes = 0;
+            trackRecordedTime = 0;
+            trackRecordedBytes = 0;
 
             // Get File Name
             string sFileName = profile.GetProfileString("CommandLineFileName");
