@@ -1887,19 +1887,19 @@ namespace QuaviNor
                     sOption = profile.GetProfileString("sWAVFormat", "44100 Hz, 16-bit, stereo");
 
                     // string to format
-                    String[] pr1 = sOption.Split(new Char[] { ',' });
+                    String[] wavParts = sOption.Split(new Char[] { ',' });
                     // With fewer than three comma-separated parts, nHz, nBit and nChannels keep
                     // their values from the previous file.
-                    if (pr1.Length >= 3)
+                    if (wavParts.Length >= 3)
                     {
                         // "44100 Hz" [sS]pace [H]ertz
-                        nHz = UInt32.Parse(pr1[0].TrimEnd(new Char[] { ' ', 'H', 'z' }));
+                        nHz = UInt32.Parse(wavParts[0].TrimEnd(new Char[] { ' ', 'H', 'z' }));
 
                         // "16-bit" [-b][i][t]
-                        nBit = UInt16.Parse(pr1[1].TrimEnd(new Char[] { ' ', '-', 'b', 'i', 't' }));
+                        nBit = UInt16.Parse(wavParts[1].TrimEnd(new Char[] { ' ', '-', 'b', 'i', 't' }));
 
                         // stereo                    
-                        if (pr1[2].Trim() == "mono")
+                        if (wavParts[2].Trim() == "mono")
                             nChannels = 1;
                         else
                             nChannels = 2;
@@ -1922,12 +1922,12 @@ namespace QuaviNor
                     else
                     {
                         // "320 kbps" [sS]pace [k]ilo[b]its [p]er [s]econd
-                        String[] pr3 = sOption.Split(new Char[] { ',' });
-                        if (pr3.Length >= 2)
+                        String[] wmaParts = sOption.Split(new Char[] { ',' });
+                        if (wmaParts.Length >= 2)
                         {
                             // "320 kbps" trims to "320", so nBitrate is in kbps. With fewer than
                             // two parts the previous nBitrate stays.
-                            nBitrate = UInt32.Parse(pr3[0].TrimEnd(new Char[] { ' ', 'k', 'b', 'p', 's' }));
+                            nBitrate = UInt32.Parse(wmaParts[0].TrimEnd(new Char[] { ' ', 'k', 'b', 'p', 's' }));
                         }
                     }
 
@@ -1948,13 +1948,13 @@ namespace QuaviNor
                     sOption = profile.GetProfileString("sMP3Format", "320 kbps, stereo");
 
                     // "320 kbps" [sS]pace [k]ilo[b]its [p]er [s]econd
-                    String[] pr2 = sOption.Split(new Char[] { ',' });
-                    if (pr2.Length >= 2)
+                    String[] mp3Parts = sOption.Split(new Char[] { ',' });
+                    if (mp3Parts.Length >= 2)
                     {
                         // Same trimming as WMA. The channel word decides nChannels; with fewer
                         // than two parts both values stay from before.
-                        nBitrate = UInt32.Parse(pr2[0].TrimEnd(new Char[] { ' ', 'k', 'b', 'p', 's' }));
-                        if (pr2[1].Trim() == "mono")
+                        nBitrate = UInt32.Parse(mp3Parts[0].TrimEnd(new Char[] { ' ', 'k', 'b', 'p', 's' }));
+                        if (mp3Parts[1].Trim() == "mono")
                             nChannels = 1;
                         else
                             nChannels = 2;
@@ -2289,16 +2289,16 @@ namespace QuaviNor
 			//
 			labelFilename.Text = Path.GetFileNameWithoutExtension(fileName);
 
-			string str5 = Path.GetExtension(fileName);
+			string extension = Path.GetExtension(fileName);
 
 			// Only .wav and .wma are matched by name, ignoring case. Every other extension goes
 			// through the MP3 path.
-			if (str5.ToLower().Equals(".wav"))
+			if (extension.ToLower().Equals(".wav"))
 			{
 				Player.PlayerOpenWAVFile(fileName);
 				labelFormat.Text = string.Format(@"{0:D} Hz, {1:D}-bit", Player.PlayerGetSamplesPerSec(), Player.PlayerGetBitsPerSample());
 			}
-			else if (str5.ToLower().Equals(".wma"))
+			else if (extension.ToLower().Equals(".wma"))
 			{
 				Player.PlayerOpenWMAMP3File(fileName);
 				// The player's bitrate in bit/s is shown as kbps: 320000 shows as 320.

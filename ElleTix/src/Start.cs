@@ -21,17 +21,17 @@ namespace QuaviNor
 
             // Count of running copies, including this one; 1 means no other copy is running. It is
             // released in the finally block below.
-            int moduleUsage10 = QuaviNor.Win32.Shared.GetModuleUsage();
+            int moduleUsage = QuaviNor.Win32.Shared.GetModuleUsage();
 
             profile_Main = new QuaviNor.Data.Profile(profilename, 1, 0);
             profile_Main.RestoreProfile();
 
             int maxInstances = profile_Main.GetProfileInt("nInstances", 2);
-            if (moduleUsage10 > maxInstances)
+            if (moduleUsage > maxInstances)
             {
                 // Keeps the highest count seen, default 2, so the first copy of a later run clears
                 // every slot that may be set.
-                profile_Main.WriteProfileInt("nInstances", moduleUsage10);
+                profile_Main.WriteProfileInt("nInstances", moduleUsage);
             }
 
             string exe_Path = Assembly.GetExecutingAssembly().Location;
@@ -119,7 +119,7 @@ namespace QuaviNor
 
             // Instance_N set to true marks slot N as taken. The first copy takes slot 1 and clears
             // any flags a previous run left set.
-            if (moduleUsage10 == 1)
+            if (moduleUsage == 1)
             {
                 //No one is running - reset flags.
                 profile_Main.WriteProfileBool(instanceName, true);
@@ -135,7 +135,7 @@ namespace QuaviNor
             else
             {
                 //Exists more than one instance.
-                for (int i = 1; i <= moduleUsage10; i++)
+                for (int i = 1; i <= moduleUsage; i++)
                 {
                     instanceName = string.Format("Instance_{0}", i);
                     if (!profile_Main.GetProfileBool(instanceName, false))

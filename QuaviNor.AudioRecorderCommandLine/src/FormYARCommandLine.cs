@@ -876,10 +876,10 @@ namespace QuaviNor
             // 1 h 2 m 3 s gives TimedRecordStop 3723.
             if (TimedStop = profile.GetProfileBool("SettingsPreferenceCheckBoxTimedStop", false))
             {
-                int profileInt = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStophh", 0);
-                int profileInt2 = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStopmm", 0);
-                int profileInt3 = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStopss", 0);
-                TimedRecordStop = (profileInt * 3600 + profileInt2 * 60 + profileInt3);
+                int hours = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStophh", 0);
+                int minutes = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStopmm", 0);
+                int seconds = profile.GetProfileInt("SettingsPreferenceNumericUpDownTimedStopss", 0);
+                TimedRecordStop = (hours * 3600 + minutes * 60 + seconds);
             }
 
             RecordStart();

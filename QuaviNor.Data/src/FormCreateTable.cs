@@ -36,8 +36,8 @@ namespace QuaviNor.Data
 		public void InitCreateTable()
 		{
 			string[] typeColumn = { "TEXT", "MEMO", "SINGLE", "DOUBLE", "CURRENCY", "YESNO", "BYTE", "SHORT", "INTEGER", "DATETIME", "OLEOBJECT", "AUTOINCREMENT", "GUID", "LONGBINARY", "GENERAL", "LONGTEXT", "NOTE", "COUNTER", "LOGICAL" };
-			foreach (string typE in typeColumn)
-				cboBoxColumnType.Items.Add(typE);
+			foreach (string type in typeColumn)
+				cboBoxColumnType.Items.Add(type);
 
 			cboBoxColumnType.SelectedItem = "TEXT";
 			txtBoxLength.Text = "50";
@@ -264,16 +264,16 @@ namespace QuaviNor.Data
 			ListViewItem LVitem = new ListViewItem(txtBoxColumnName.Text);
 			// The type text goes into the SQL unquoted. It only ever comes from the fixed type
 			// list, plus an integer length for TEXT.
-			string typeV = cboBoxColumnType.SelectedItem.ToString();
-			if (typeV =="TEXT")
+			string type = cboBoxColumnType.SelectedItem.ToString();
+			if (type =="TEXT")
 			{
 				int length;
 				// A length that does not parse as an integer falls back to 50.
 				if (!int.TryParse(txtBoxLength.Text, out length))
 					length = 50;
-				typeV += "(" + length + ")";
+				type += "(" + length + ")";
 			}
-			LVitem.SubItems.Add(typeV);
+			LVitem.SubItems.Add(type);
 
 			listView1.Items.Add(LVitem);
 			txtBoxColumnName.Text = "";

@@ -286,23 +286,19 @@ namespace QuaviNor.Windows.Forms {
        /// truncated.
        /// </summary>
        private int TranslatePosition(long pos) {
-          // temp1 is the distance
-          long temp1 = maximum - minimum;
-          // temp2 is the distance per pixel
-          double temp2 = (double) temp1 / (double) 
+          long distance = maximum - minimum;
+          double distancePerPixel = (double) distance / (double) 
                 (this.ClientSize.Width - sizeThumb.Width);
-          return (int) ((pos - minimum) / temp2);
+          return (int) ((pos - minimum) / distancePerPixel);
        }
        
        private long InverseTranslatePosition(int pos) {
-          // temp1 is the distance
-          long temp1 = maximum - minimum;
-          // temp2 is the distance per pixel
-          double temp2 = (double) temp1/ (double) 
+          long distance = maximum - minimum;
+          double distancePerPixel = (double) distance/ (double) 
                 (this.ClientSize.Width - sizeThumb.Width);
           // Inverse of TranslatePosition: X 90 in the same example gives 90 * 0.556 = 50.
           // Truncation means a round trip can come back one unit low.
-          return ((long) (pos * temp2) + minimum);
+          return ((long) (pos * distancePerPixel) + minimum);
        }
        
        private void InitializeComponent() {
