@@ -570,8 +570,8 @@ namespace QuaviNor
 
             // CreateMyDoc
             string myDoc = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string the = Path.Combine(myDoc, Application.ProductName);
-            string dMyDoc = profile.GetProfileString("dMyDoc", the);
+            string defaultMyDoc = Path.Combine(myDoc, Application.ProductName);
+            string dMyDoc = profile.GetProfileString("dMyDoc", defaultMyDoc);
 
             // The folder read (the stored one, or the default) is left in the profile for the later
             // readers. If it is missing, the default folder under Documents is stored and created
@@ -580,9 +580,9 @@ namespace QuaviNor
             DirectoryInfo dirToWrite = new DirectoryInfo(dMyDoc);
             if (!dirToWrite.Exists)
             {
-                profile.WriteProfileString("dMyDoc", the);
+                profile.WriteProfileString("dMyDoc", defaultMyDoc);
 
-                DirectoryInfo diMyDoc = new DirectoryInfo(the);
+                DirectoryInfo diMyDoc = new DirectoryInfo(defaultMyDoc);
                 if (!diMyDoc.Exists)
                 {
                     diMyDoc.Create();
@@ -2016,24 +2016,24 @@ namespace QuaviNor
         {
             //
             string sOption = string.Empty;
-            string s2 = string.Empty;
+            string status = string.Empty;
             //
             int Encode = profile.GetProfileInt("Encode", (int)QuaviNor.Win32.Encode.WAV);
             //
             switch ((QuaviNor.Win32.Encode)Encode)
             {
                 case QuaviNor.Win32.Encode.WAV:
-                    s2 = "WAV";
+                    status = "WAV";
                     // get format string
                     sOption = profile.GetProfileString("sWAVFormat", "44100 Hz, 16-bit, stereo");       // "44100 Hz, 16-bit, stereo"
                     break;
                 case QuaviNor.Win32.Encode.WMA:
-                    s2 = "WMA";
+                    status = "WMA";
                     // get WMA format
                     sOption = profile.GetProfileString("sWMAFormat", "320 kbps, stereo");               // "320 kbps, stereo"
                     break;
                 case QuaviNor.Win32.Encode.MP3:
-                    s2 = "MP3";
+                    status = "MP3";
                     // get MP3 format
                     sOption = profile.GetProfileString("sMP3Format", "320 kbps, stereo");               // "320 kbps, stereo"
                     break;
@@ -2042,14 +2042,14 @@ namespace QuaviNor
             // Display
             if (RECORD)
             {
-                s2 += " Recording...";
+                status += " Recording...";
             }
             else
             {
-                s2 += " Format";
+                status += " Format";
             }
             labelFormatSetText(sOption);
-            labelFilenameSetText(s2);
+            labelFilenameSetText(status);
         }
 
         /// <summary>
@@ -2059,21 +2059,21 @@ namespace QuaviNor
         private uint ValidateWaveOutDevice(int deviceID)
         {
             // check this ID to see if it exists
-            uint re = Mixer.MixerwaveOutGetNumDevs();
-            string s4 = profile.GetProfileString("waveOutDeviceName", Mixer.MixerwaveOutDeviceName(0));
-            uint lg = 0;
-            string s5;
-            for (uint i = 0; i < re; ++i)
+            uint cWaveOutDevice = Mixer.MixerwaveOutGetNumDevs();
+            string sWaveOutDeviceName = profile.GetProfileString("waveOutDeviceName", Mixer.MixerwaveOutDeviceName(0));
+            uint waveOutDeviceId = 0;
+            string sWaveOutDeviceName2;
+            for (uint i = 0; i < cWaveOutDevice; ++i)
             {
-                s5 = Mixer.MixerwaveOutDeviceName(i);
-                if (s4.Equals(s5))
+                sWaveOutDeviceName2 = Mixer.MixerwaveOutDeviceName(i);
+                if (sWaveOutDeviceName.Equals(sWaveOutDeviceName2))
                 {
-                    lg = i;
+                    waveOutDeviceId = i;
                     break;
                 }
             }
-            profile.WriteProfileInt("waveOutDeviceId", (int)lg);
-            return lg;
+            profile.WriteProfileInt("waveOutDeviceId", (int)waveOutDeviceId);
+            return waveOutDeviceId;
         }
 
         private void ClickPlay()

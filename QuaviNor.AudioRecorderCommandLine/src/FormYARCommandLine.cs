@@ -1026,18 +1026,18 @@ namespace QuaviNor
             // not take part.
             uint cWaveOutDevice = Mixer.MixerwaveOutGetNumDevs(); // Get The number of MixerOut Devices
             string sWaveOutDeviceName = profile.GetProfileString("waveOutDeviceName", Mixer.MixerwaveOutDeviceName(0));
-            uint Out = 0;
+            uint waveOutDeviceId = 0;
             for (uint i = 0; i < cWaveOutDevice; ++i)
             {
                 string sWaveOutDeviceName2 = Mixer.MixerwaveOutDeviceName(i);
                 if (sWaveOutDeviceName.Equals(sWaveOutDeviceName2))
                 {
-                    Out = i;
+                    waveOutDeviceId = i;
                     break;
                 }
             }
-            profile.WriteProfileInt("waveOutDeviceId", (int)Out);
-            return Out;
+            profile.WriteProfileInt("waveOutDeviceId", (int)waveOutDeviceId);
+            return waveOutDeviceId;
         }
 
         //
@@ -1051,8 +1051,8 @@ namespace QuaviNor
                 if (OPEN == true)
                 {
                     int dwDeviceID = profile.GetProfileInt("waveOutDeviceId", 0);
-                    UInt32 Out = ValidateWaveOutDevice(dwDeviceID);
-                    Player.PlayerStart2(Out, 0, 0);
+                    UInt32 waveOutDeviceId = ValidateWaveOutDevice(dwDeviceID);
+                    Player.PlayerStart2(waveOutDeviceId, 0, 0);
                     PLAY = true;
                 }
             }
@@ -1156,8 +1156,8 @@ namespace QuaviNor
             }
             FileOpen(fileName);
             int dwDeviceID = profile.GetProfileInt("waveOutDeviceId", 0);
-            UInt32 Out = ValidateWaveOutDevice(dwDeviceID);
-            Player.PlayerStart2(Out, 0, 0);
+            UInt32 waveOutDeviceId = ValidateWaveOutDevice(dwDeviceID);
+            Player.PlayerStart2(waveOutDeviceId, 0, 0);
             PLAY = true;
         }
 
