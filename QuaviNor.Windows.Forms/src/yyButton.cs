@@ -19,7 +19,7 @@ namespace QuaviNor.Windows.Forms
 		private int buttonType;
 		private int buttonState;
 		private bool bCapture;
-		private System.EventHandler g;
+		private System.EventHandler buttonClick;
 		
 		//===============================================
 		// 생성자
@@ -43,14 +43,14 @@ namespace QuaviNor.Windows.Forms
 			{
 				lock(this)
 				{
-					g += value;
+					buttonClick += value;
 				}
 			}
 			remove
 			{
 				lock(this)
 				{
-					g -= value;
+					buttonClick -= value;
 				}
 			}
 		}
@@ -103,9 +103,9 @@ namespace QuaviNor.Windows.Forms
 		{
 			// ButtonClick is raised only while the pointer is still inside, because bCapture is
 			// cleared on leave.
-			if (bCapture == true && g != null)
+			if (bCapture == true && buttonClick != null)
 			{
-				g(this, new EventArgs()) ;
+				buttonClick(this, new EventArgs()) ;
 			}
 		}
 
