@@ -417,7 +417,7 @@ namespace QuaviNor
             sliderVOX.PlusMinus = false;
             // The VOX slider and label start from the stored level and stay in step with it
             // through the profile.
-            sliderVOX.Position = (long)profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel",0);
+            sliderVOX.Position = profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel",0);
             sliderVOX.TabIndex = 14;
             sliderVOX.Location = new System.Drawing.Point(20, 78);
             sliderVOX.SetBackGroundImage(bitmapDraw);
@@ -2691,7 +2691,7 @@ namespace QuaviNor
         {
             // Raised on the Settings thread; the slider draws itself, so it is moved on the form's.
             if (InvokeRequired) { Invoke(new EventHandler(settingsPage_VOXLevelChanged), sender, e); return; }
-            sliderVOX.Position = (long)profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0);
+            sliderVOX.Position = profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0);
             Vox = profile.GetProfileInt("SettingsPreferenceNumericUpDownVOXLevel", 0);
             labelVOXSetText(Vox.ToString());
         }
@@ -2749,7 +2749,7 @@ namespace QuaviNor
                     buttonRec.Visible = true;
                     break;
                 default:
-                    buttonRec.yyButtonState = (Int32)Rec;
+                    buttonRec.yyButtonState = Rec;
                     break;
             }
 
@@ -2766,7 +2766,7 @@ namespace QuaviNor
                     buttonPlay.Visible = true;
                     break;
                 default:
-                    buttonPlay.yyButtonState = (Int32)Play;
+                    buttonPlay.yyButtonState = Play;
                     break;
             }
 
@@ -2783,7 +2783,7 @@ namespace QuaviNor
                     buttonPause.Visible = true;
                     break;
                 default:
-                    buttonPause.yyButtonState = (Int32)Pause;
+                    buttonPause.yyButtonState = Pause;
                     break;
             }
 
@@ -2800,7 +2800,7 @@ namespace QuaviNor
                     buttonStop.Visible = true;
                     break;
                 default:
-                    buttonStop.yyButtonState = (Int32)Stop;
+                    buttonStop.yyButtonState = Stop;
                     break;
             }
 
@@ -2817,7 +2817,7 @@ namespace QuaviNor
                     buttonFileOpen.Visible = true;
                     break;
                 default:
-                    buttonFileOpen.yyButtonState = (Int32)Open;
+                    buttonFileOpen.yyButtonState = Open;
                     break;
             }
 
@@ -2834,7 +2834,7 @@ namespace QuaviNor
                     buttonFileSave.Visible = true;
                     break;
                 default:
-                    buttonFileSave.yyButtonState = (Int32)Save;
+                    buttonFileSave.yyButtonState = Save;
                     break;
             }
 
@@ -2851,7 +2851,7 @@ namespace QuaviNor
                     buttonFileClose.Visible = true;
                     break;
                 default:
-                    buttonFileClose.yyButtonState = (Int32)Close;
+                    buttonFileClose.yyButtonState = Close;
                     break;
             }
         }

@@ -693,17 +693,17 @@ namespace QuaviNor
         public int GetProfileInt(String s1, int i)
         {
             // Adapters passed to Recorder so it can read and write this form's profile.
-            return (int)(profile.GetProfileInt((string)s1, (int)i));
+            return profile.GetProfileInt(s1, i);
         }
 
         public void WriteProfileInt(String s1, int i)
         {
-            profile.WriteProfileInt((string)s1, (int)i);
+            profile.WriteProfileInt(s1, i);
         }
 
         public string GetProfileString(String s1, String s2)
         {
-            return (string)(profile.GetProfileString((string)s1, (string)s2));
+            return profile.GetProfileString(s1, s2);
         }
 
         public void WriteProfileString(String s1, String s2)

@@ -1259,7 +1259,7 @@ namespace QuaviNor
 				Mixer.MixerClose();
 				if (strName.Equals(strNameMixer))
 				{
-					ulDeviceIdMixer = (uint)ulDeviceIdMixer0;
+					ulDeviceIdMixer = ulDeviceIdMixer0;
 					break;
 				}
 			}

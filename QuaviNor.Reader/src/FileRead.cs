@@ -40,7 +40,7 @@ namespace QuaviNor
 				QuaviNor.Win32.File.FileReadOpenWAVFile(filename,out format); 
 				// For wave files one second of data is used as the largest buffer, e.g. 44100 Hz
 				// stereo 16-bit gives 176400 bytes.
-				MaxBufferSize=(uint)format.nAvgBytesPerSec; 
+				MaxBufferSize=format.nAvgBytesPerSec; 
 				nAvgBytesPerSec=format.nAvgBytesPerSec; 
 				nChannels=format.nChannels; 
 				nSamplesPerSec=format.nSamplesPerSec; 

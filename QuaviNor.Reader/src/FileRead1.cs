@@ -47,7 +47,7 @@ namespace QuaviNor
 				QuaviNor.Win32.File.FileReadOpenWAVFile(filename,out format); 
 				// One second of wave data sets the buffer size, e.g. 22050 Hz mono 8-bit gives
 				// 22050 bytes.
-				MaxBufferSize=(uint)format.nAvgBytesPerSec; 
+				MaxBufferSize=format.nAvgBytesPerSec; 
 				nAvgBytesPerSec=format.nAvgBytesPerSec; 
 				nChannels=format.nChannels; 
 				nSamplesPerSec=format.nSamplesPerSec; 

@@ -20,7 +20,7 @@ namespace QuaviNor
 				QuaviNor.Win32.File.FileReadOpenWAVFile(filename,out format); 
 				// Largest buffer is one second of audio, e.g. 8000 Hz mono 16-bit gives 16000
 				// bytes.
-				MaxBufferSize=(uint)format.nAvgBytesPerSec; 
+				MaxBufferSize=format.nAvgBytesPerSec; 
 				nAvgBytesPerSec=format.nAvgBytesPerSec; 
 				nChannels=format.nChannels; 
 				nSamplesPerSec=format.nSamplesPerSec; 
