@@ -2739,7 +2739,7 @@ namespace QuaviNor
             switch (Rec)
             {
                 case ButtonState.Disable:
-                    buttonRec.yyButtonState = 2;
+                    buttonRec.yyButtonState = ButtonState.Enable;
                     buttonRec.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2756,7 +2756,7 @@ namespace QuaviNor
             switch (Play)
             {
                 case ButtonState.Disable:
-                    buttonPlay.yyButtonState = 2;
+                    buttonPlay.yyButtonState = ButtonState.Enable;
                     buttonPlay.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2773,7 +2773,7 @@ namespace QuaviNor
             switch (Pause)
             {
                 case ButtonState.Disable:
-                    buttonPause.yyButtonState = 2;
+                    buttonPause.yyButtonState = ButtonState.Enable;
                     buttonPause.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2790,7 +2790,7 @@ namespace QuaviNor
             switch (Stop)
             {
                 case ButtonState.Disable:
-                    buttonStop.yyButtonState = 2;
+                    buttonStop.yyButtonState = ButtonState.Enable;
                     buttonStop.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2807,7 +2807,7 @@ namespace QuaviNor
             switch (Open)
             {
                 case ButtonState.Disable:
-                    buttonFileOpen.yyButtonState = 2;
+                    buttonFileOpen.yyButtonState = ButtonState.Enable;
                     buttonFileOpen.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2824,7 +2824,7 @@ namespace QuaviNor
             switch (Save)
             {
                 case ButtonState.Disable:
-                    buttonFileSave.yyButtonState = 2;
+                    buttonFileSave.yyButtonState = ButtonState.Enable;
                     buttonFileSave.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
@@ -2841,7 +2841,7 @@ namespace QuaviNor
             switch (Close)
             {
                 case ButtonState.Disable:
-                    buttonFileClose.yyButtonState = 2;
+                    buttonFileClose.yyButtonState = ButtonState.Enable;
                     buttonFileClose.Enabled = false;
                     break;
                 case ButtonState.DisableToHide:
