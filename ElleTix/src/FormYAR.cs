@@ -290,12 +290,12 @@ namespace QuaviNor
             this.profileMain = profileMain;
 
             // FormText
-            string yyyMMdd = Application.ProductVersion;
-            int pos = yyyMMdd.LastIndexOf('.');
+            string productVersion = Application.ProductVersion;
+            int pos = productVersion.LastIndexOf('.');
             // Drops the last version part, so "a.b.c.d" becomes "a.b.c". ProductVersion must
             // contain a dot, or Remove(-1) throws.
-            string YMD = yyyMMdd.Remove(pos);
-            this.Text = string.Format("{0} {1}", Application.ProductName, YMD);
+            string version = productVersion.Remove(pos);
+            this.Text = string.Format("{0} {1}", Application.ProductName, version);
             int nInstance = profile.GetProfileInt("nInstance", 1);
             if (nInstance > 1)
             {
@@ -3128,10 +3128,10 @@ namespace QuaviNor
             main.Show(ref profileMain, regMode, TopMost, strProductCode, true);      // TopMost
 
             // FormText
-            string yyyMMdd = Application.ProductVersion;
-            int pos = yyyMMdd.LastIndexOf('.');
-            string YMD = yyyMMdd.Remove(pos);
-            this.Text = string.Format("{0} {1}", Application.ProductName, YMD);
+            string productVersion = Application.ProductVersion;
+            int pos = productVersion.LastIndexOf('.');
+            string version = productVersion.Remove(pos);
+            this.Text = string.Format("{0} {1}", Application.ProductName, version);
             int nInstance = profile.GetProfileInt("nInstance", 1);
             if (nInstance > 1)
             {
